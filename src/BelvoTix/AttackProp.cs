@@ -1,0 +1,69 @@
+using UnityEngine;
+
+namespace BelvoTix
+{
+    // Token: 0x02000210 RID: 528
+    public class AttackProp : Prop
+    {
+        // Token: 0x0600109A RID: 4250 RVA: 0x00070E20 File Offset: 0x0006F020
+        private void Start()
+        {
+            // Start fails if no GameObject named "Controller" exists.
+            this.cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
+        }
+
+        // Token: 0x0600109B RID: 4251 RVA: 0x000506F4 File Offset: 0x0004E8F4
+        private void Update()
+        {
+            // Homes in at 20 units per second and is collected within 1 unit of the target.
+            if (this.handle != null && this.handle.target != null)
+            {
+                base.transform.position = Vector3.MoveTowards(base.transform.position, this.handle.target.transform.position, 20f * Time.deltaTime);
+                float num = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
+                if (num < 1f)
+                {
+                    Tank component = this.handle.target.GetComponent<Tank>();
+                    // Only the client that owns the collecting tank applies the buff and destroys
+                    // the prop. Other clients only move it.
+                    if (component != null && component.rangerView != null && component.rangerView.isMine)
+                    {
+                        AddAttackBuff addAttackBuff = new AddAttackBuff();
+                        // Measured from pickup. Collected at t = 42 with keepTime 10, the buff
+                        // ends at 52.
+                        addAttackBuff.EndTime = Time.time + this.keepTime;
+                        addAttackBuff.ExecuteCategory = ExecuteCategory.单次;
+                        // Passed to the buff unchanged.
+                        addAttackBuff.value = this.value;
+                        addAttackBuff.PropID = this.ID;
+                        component.addBuff(addAttackBuff);
+
+                        RangerNet.RangerNetwork.Destory(base.gameObject);
+                        if (component != null && this.cb != null && component.gameObject == this.cb.character)
+                        {
+                            component.playPropCollectSound();
+                        }
+                        // The tip shows only for "Tank"-tagged collectors and uses PropData entry
+                        // 1.
+                        if (this.handle.target.tag == "Tank")
+                        {
+                            PropData propData = GameData.getSingleData<PropData>(1);
+                            TipsUtils.ShowTips(propData.Description);
+                        }
+                    }
+                }
+            }
+        }
+
+        // Token: 0x04000E0A RID: 3594
+        public float keepTime = 10f;
+
+        // Token: 0x04000E0B RID: 3595
+        public float value = 0.5f; // 伤害加深
+
+        // Token: 0x04000E0C RID: 3596
+        private ControllerBase cb;
+
+        // Token: 0x04000E0D RID: 3597
+        public PropMoveHandle handle;
+    }
+}

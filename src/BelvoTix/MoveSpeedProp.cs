@@ -1,0 +1,67 @@
+using UnityEngine;
+
+namespace BelvoTix
+{
+	// Token: 0x02000210 RID: 528
+	public class MoveSpeedProp : Prop
+	{
+		// Token: 0x04000E15 RID: 3605
+		public float keepTime = 10f;
+
+		// Token: 0x04000E16 RID: 3606
+		public float value = 0.5f;
+
+		// Token: 0x04000E17 RID: 3607
+		private ControllerBase cb;
+
+		// Token: 0x04000E18 RID: 3608
+		public PropMoveHandle handle;
+
+		// Token: 0x0600109E RID: 4254 RVA: 0x00070E20 File Offset: 0x0006F020
+		private void Start()
+		{
+			// Start fails if no GameObject named "Controller" exists.
+			this.cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
+		}
+
+		// Token: 0x0600109F RID: 4255 RVA: 0x00050824 File Offset: 0x0004EA24
+		private void Update()
+		{
+			// Homes in at 20 units per second and is collected within 1 unit of the target.
+			if (this.handle != null && this.handle.target != null)
+			{
+				base.transform.position = Vector3.MoveTowards(base.transform.position, this.handle.target.transform.position, 20f * Time.deltaTime);
+				float num = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
+				if (num < 1f)
+				{
+					Tank component = this.handle.target.GetComponent<Tank>();
+					// Only the client that owns the collecting tank applies the buff and destroys
+					// the prop.
+					if (component != null && component.rangerView != null && component.rangerView.isMine)
+					{
+						AddMoveSpeedBuff addMoveSpeedBuff = new AddMoveSpeedBuff();
+						// Measured from pickup. Collected at t = 30 with keepTime 10, the buff
+						// ends at 40.
+						addMoveSpeedBuff.EndTime = Time.time + this.keepTime;
+						addMoveSpeedBuff.ExecuteCategory = ExecuteCategory.单次;
+						addMoveSpeedBuff.value = this.value;
+						addMoveSpeedBuff.PropID = this.ID;
+						component.addBuff(addMoveSpeedBuff);
+						RangerNet.RangerNetwork.Destory(base.gameObject);
+						if (component != null && this.cb != null && component.gameObject == this.cb.character)
+						{
+							component.playPropCollectSound();
+						}
+						// The tip shows only for "Tank"-tagged collectors and uses PropData entry
+						// 3.
+						if (this.handle.target.tag == "Tank")
+						{
+							PropData propData = GameData.getSingleData<PropData>(3);
+							TipsUtils.ShowTips(propData.Description);
+						}
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+/// <summary>
+/// Static queue of tip messages shown one after another on a single tips object.
+/// </summary>
+public class TipsManager {
+	private static GameObject tipsPanelObj;
+
+	/// <summary>
+	/// The reward panel object.
+	/// </summary>
+	/// <value>The reward panel object.</value>
+	public static GameObject RewardPanelObj {
+		get {
+			if (tipsPanelObj != null) {
+				return tipsPanelObj;
+			}
+
+			// Get the panel from scene.
+			tipsPanelObj = GameObject.FindGameObjectWithTag ("Tips2");
+			if (tipsPanelObj != null) {
+				return tipsPanelObj;
+			}
+
+			var ui = GameObject.Find ("UI");
+			if (ui != null) {
+				// Instanciate panel.
+				UnityEngine.Object tipsPanelPrefab = Resources.Load ("Prefabs/UI/Tips2");
+				// Created only when an object named "UI" exists; otherwise this returns null.
+				tipsPanelObj = (GameObject)UnityEngine.Object.Instantiate (tipsPanelPrefab);
+				tipsPanelObj.transform.SetParent (ui.transform, false);
+			}
+
+			return tipsPanelObj;
+		}
+	}
+
+	/// <summary>
+	/// The operations.
+	/// </summary>
+	private static Queue<string> operations;
+
+	/// <summary>
+	/// Determine whether this instance is active.
+	/// </summary>
+	/// <returns><c>true</c> if this instance is active; otherwise, <c>false</c>.</returns>
+	private static bool isActive = false;
+
+	public static void Show(string content, Action onClosed = null) {
+		if (operations == null) {
+			operations = new Queue<string>();
+		}
+
+		// Only the front of the queue is compared, so a repeat is skipped only when it matches
+		// that head entry.
+		if (operations.Count == 0 || operations.Peek () != content) {
+			operations.Enqueue (content);
+		}
+
+		if (!isActive) {
+			// The onClosed argument is never passed on, so it is not called.
+			startQueue ();
+		}
+	}
+
+	/// <summary>
+	/// Startqueue.
+	/// </summary>
+	public static void startQueue() {
+		if (operations.Count > 0) {
+			isActive = true;
+
+			var content = operations.Dequeue ();
+
+			RewardPanelObj.GetComponent<TipsController> ().Show(content, () => {
+				isActive = false;
+				startQueue();
+			});
+		}
+	}
+}
