@@ -9,6 +9,7 @@ public class Aircraft : RangerMonoBehaviour
 
     private BelvoTix.ControllerBase cb;
     private const float FLY_SPEED = 12.5f;     //飞行速度
+    public Vector3 endPoint;
     private void Start()
     {
         cb = GameObject.Find("Controller").GetComponent<BelvoTix.ControllerBase>();
@@ -19,8 +20,8 @@ public class Aircraft : RangerMonoBehaviour
         {
             // The owner applies the point locally and sends it to the other clients, so all of
             // them fly the same path.
-            SetEndPoint(new object[] { endPoint.VToSV() });
-            this.rangerView.RPC("SetEndPoint", CustomTarget.Othter, new object[] { endPoint.VToSV() });
+            SetEndPoint(new object[] { SVector3.VToSV(endPoint) });
+            this.rangerView.RPC("SetEndPoint", CustomTarget.Othter, new object[] { SVector3.VToSV(endPoint) });
         }
     }
 
@@ -28,7 +29,7 @@ public class Aircraft : RangerMonoBehaviour
     private void SetEndPoint(object[] param)
     {
         SVector3 point = (SVector3)param[0];
-        this.endPoint = point.SVtoV();
+        this.endPoint = SVector3.SVtoV(point);
     }
 
     private void Update()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;
-using Ranger.Net;
 using quicksdk;
 using UnityEngine.UI;
 

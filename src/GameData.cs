@@ -304,7 +304,7 @@ public class GameData  {
     {
         // Path and key mirror getData, so whatever is saved here is read back by getData<T>.
         Type type = typeof(T);
-        string jsonString = JsonMapper.ToJson(data, false);
+        string jsonString = JsonMapper.ToJson(data);
         string path = getSystemPath() + type.ToString () + ".json";
 
         string enString = string.Empty;

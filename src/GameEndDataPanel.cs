@@ -36,7 +36,7 @@ public class GameEndDataPanel : MonoBehaviourBase
         btnAgain.transform.GetComponentInChildren<Text>().text = GameData.getText("119");
 
         // Custom-room games cannot be replayed from here, so the again button is hidden.
-        if (GlobalManager.CustomRoomEvent != EventType.NoEvent)
+        if (GlobalManager.CustomRoomEvent != RangerNet.CustomRoomEvent.None)
         {
             btnAgain.gameObject.SetActive(false);
         }

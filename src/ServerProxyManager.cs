@@ -6,6 +6,7 @@ using System.Threading;
 using UnityEngine;
 using System.IO;
 using System.Net.Sockets;
+using BaseLib;
 
 /// <summary>
 /// Connects on a worker thread and dispatches messages by id on the main thread. It can also open a

@@ -27,7 +27,7 @@ public class Ability
     {
 
     }
-    public virtual void execute(System.Object[] targets)
+    public virtual void execute(params System.Object[] targets)
     {
 
     }
@@ -55,7 +55,7 @@ public class Ability
     /// Picks the data row for a category at a given level, then fills Description. First throws if
     /// no row matches the pair.
     /// </summary>
-    public static Ability getSingle(int categoryID, int level, bool isUpgrade)
+    public static Ability getSingle(int categoryID, int level, bool isUpgrade = false)
     {
         // This instance is discarded and replaced by the reflection-built one below.
         Ability ability = new Ability();

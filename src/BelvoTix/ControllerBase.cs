@@ -84,7 +84,7 @@ namespace BelvoTix
             
             // Camera zoom comes from the tank's ViewSize after rune buffs, so buffs that change
             // view size take effect here.
-            Camera.main.GetComponent<Camera>().orthographicSize = thDataWithRuneBuff.ViewSize;
+            Camera.main.GetComponent<Camera>().orthographicSize = (float)thDataWithRuneBuff.ViewSize;
             InitCameraFollow(character.transform);
             return tk;
         }
@@ -105,7 +105,7 @@ namespace BelvoTix
             this.character = character;
             Tank tk = character.GetComponent<Tank>();
             tk.setData(thData, rate, heroData.Level);
-            Camera.main.GetComponent<Camera>().orthographicSize = thData.ViewSize;
+            Camera.main.GetComponent<Camera>().orthographicSize = (float)thData.ViewSize;
             InitCameraFollow(character.transform);
             return tk;
         }
@@ -514,7 +514,7 @@ namespace BelvoTix
                 
                 if (callback != null)
                 {
-                    callback.ShowRandomLevelRPC(index);
+                    callback.ShowRandomLevelRPC(new object[] { index });
                     RangerNet.RangerNetwork.SendGlobalRPC("ShowRandomLevelRPC", RangerNet.CustomTarget.Othter, index);
                 }
             }

@@ -105,7 +105,7 @@ namespace BelvoTix
             Tank tank = character.GetComponent<Tank>();
             tank.setData(tankdata, rate, hero.Level);
 
-            Camera.main.GetComponent<Camera>().orthographicSize = tankdata.ViewSize;
+            Camera.main.GetComponent<Camera>().orthographicSize = (float)tankdata.ViewSize;
             InitCameraFollow(character.transform);
             return tank;
         }

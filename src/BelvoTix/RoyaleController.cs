@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.StartGame;
 using UnityEngine;
 using System;
 using System.Collections;
@@ -55,6 +54,7 @@ namespace BelvoTix
 
         public GameObject safePlaceCirclePrefab;
         public GameObject bombPlaceCirclePrefab;
+        private Vector3 bombPlaceCenterPoint;
 
         private bool isKing = false;
 
@@ -205,7 +205,7 @@ namespace BelvoTix
             character = player;
             Tank tank = player.GetComponent<Tank>();
             tank.setData(data, rate, hed.Level);
-            Camera.main.GetComponent<Camera>().orthographicSize = data.ViewSize;
+            Camera.main.GetComponent<Camera>().orthographicSize = (float)data.ViewSize;
             InitCameraFollow(player.transform);
             return tank;
         }

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using CnControls;
 using RangerNet;
-using Assets.Scripts.StartGame;
 
 
 namespace BelvoTix

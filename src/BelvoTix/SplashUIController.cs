@@ -264,7 +264,7 @@ namespace BelvoTix
                     // "1.2.3" becomes 123 and "1.3.0" becomes 130, so 123 < 130 asks for an
                     // update. The result depends on each part's digit count: "1.10.0" becomes
                     // 1100. A version with non-digit characters makes Convert.ToInt32 throw.
-                    Int32 sourceInt = Convert.ToInt32(GlobalManager.GAME_VERSION.Replace(".", string.Empty));
+                    Int32 sourceInt = Convert.ToInt32(GlobalManager.gameVersion.Replace(".", string.Empty));
                     Int32 newVerInt = Convert.ToInt32(gameVersion.Replace(".", string.Empty));
                     if (sourceInt < newVerInt)
                     {

@@ -151,7 +151,7 @@ namespace BelvoTix
                 {
                     tank.setData(tankData, rate, userHero.Level);
                     tank.Camp = RangerNetwork.player.Camp;
-                    Camera.main.GetComponent<Camera>().orthographicSize = tankData.ViewSize;
+                    Camera.main.GetComponent<Camera>().orthographicSize = (float)tankData.ViewSize;
                     InitCameraFollow(obj.transform);
                 }
             }

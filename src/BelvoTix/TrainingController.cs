@@ -52,7 +52,7 @@ namespace BelvoTix
             Tank tank = obj.GetComponent<Tank>();
             tank.setData(data, rate, userHero.Level);
 
-            Camera.main.GetComponent<Camera>().orthographicSize = data.ViewSize;
+            Camera.main.GetComponent<Camera>().orthographicSize = (float)data.ViewSize;
 
             InitCameraFollow(obj.transform);
 

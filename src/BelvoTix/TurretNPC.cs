@@ -215,14 +215,14 @@ namespace BelvoTix
             this.Power = (int)(data.Power * rate);
             this.PowerBase = (int)(data.Power * rate);
 
-            this.ExplosionRange = data.ExplosionRange * rate;
-            this.ExplosionRangeBase = data.ExplosionRange * rate;
+            this.ExplosionRange = (float)(data.ExplosionRange * rate);
+            this.ExplosionRangeBase = (float)(data.ExplosionRange * rate);
 
-            this.AttackRange = data.AttackRange * rate;
-            this.AttackRangeBase = data.AttackRange * rate;
+            this.AttackRange = (float)(data.AttackRange * rate);
+            this.AttackRangeBase = (float)(data.AttackRange * rate);
 
-            this.MagneticRange = data.MagneticRange * rate;
-            this.MagneticRangeBase = data.MagneticRange * rate;
+            this.MagneticRange = (float)(data.MagneticRange * rate);
+            this.MagneticRangeBase = (float)(data.MagneticRange * rate);
 
             this.LifeRecovery = (int)(data.LifeRecovery * rate);
             this.LifeRecoveryBase = (int)(data.LifeRecovery * rate);
@@ -230,17 +230,17 @@ namespace BelvoTix
             this.ViewSize = (int)(data.ViewSize * rate);
             this.ViewSizeBase = (int)(data.ViewSize * rate);
 
-            this.Vampire = data.Vampire * rate;
-            this.VampireBase = data.Vampire * rate;
+            this.Vampire = (float)(data.Vampire * rate);
+            this.VampireBase = (float)(data.Vampire * rate);
 
             this.Armor = (int)(data.Armor * rate);
             this.ArmorBase = (int)(data.Armor * rate);
 
-            this.ArmorPenetration = data.ArmorPenetration * rate;
-            this.ArmorPenetrationBase = data.ArmorPenetration * rate;
+            this.ArmorPenetration = (float)(data.ArmorPenetration * rate);
+            this.ArmorPenetrationBase = (float)(data.ArmorPenetration * rate);
 
-            this.ExperienceSpeed = data.ExperienceSpeed * rate;
-            this.ExperienceSpeedBase = data.ExperienceSpeed * rate;
+            this.ExperienceSpeed = (float)(data.ExperienceSpeed * rate);
+            this.ExperienceSpeedBase = (float)(data.ExperienceSpeed * rate);
 
             this.CollisionDamage = (int)(data.CollisionDamage * rate);
             this.CollisionDamageBase = (int)(data.CollisionDamage * rate);

@@ -637,7 +637,7 @@ namespace BelvoTix
             }
         }
 
-        public void executeAbility(TriggerScene triggerScene, System.Object[] targets)
+        public void executeAbility(TriggerScene triggerScene, params System.Object[] targets)
         {
             foreach (Ability ability in Abilitys)
             {

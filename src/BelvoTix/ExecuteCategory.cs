@@ -1,0 +1,8 @@
+namespace BelvoTix
+{
+    public enum ExecuteCategory
+    {
+        单次,
+        周期,
+    }
+}

@@ -1,0 +1,10 @@
+namespace BelvoTix
+{
+    public enum GameState
+    {
+        None,
+        Starting,
+        GameOver,
+        End,
+    }
+}

@@ -1,0 +1,12 @@
+namespace BelvoTix
+{
+    public enum KillCategory
+    {
+        None,
+        FirstBlood,
+        DoubleKill,
+        TripleKill,
+        Unstoppable,
+        ShutDown,
+    }
+}

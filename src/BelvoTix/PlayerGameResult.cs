@@ -1,0 +1,10 @@
+namespace BelvoTix
+{
+    public enum PlayerGameResult
+    {
+        None,
+        Vitory,
+        Defeat,
+        Fair,
+    }
+}

@@ -1,0 +1,20 @@
+namespace BelvoTix
+{
+    public enum RoyaleState
+    {
+        None,
+        Start,
+        Aircraft,
+        Battle,
+        BombStart,
+        SafeRefresh,
+        PoisonusTip,
+        BombEnd,
+        PoisonousFamine,
+        SafeSmallOne,
+        SafeSmallTwo,
+        SafeDisappear,
+        GameOver,
+        End,
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// A confirm-dialog button handler.
+/// </summary>
+public delegate void ConfirmHandleDelegate();

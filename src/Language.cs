@@ -1,0 +1,9 @@
+/// <summary>
+/// ToString() names the GameData folder.
+/// </summary>
+public enum Language
+{
+    ChineseSimplified,
+    ChineseTraditional,
+    English,
+}

@@ -1,0 +1,12 @@
+public enum ModeCategory
+{
+    None,
+    OffLine,
+    Training,
+    Melee,
+    Team,
+    Royale,
+    Defense,
+    Custom,
+    MatchCustom,
+}

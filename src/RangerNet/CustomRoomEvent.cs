@@ -1,0 +1,9 @@
+namespace RangerNet
+{
+    public enum CustomRoomEvent
+    {
+        None,
+        Create,
+        Join,
+    }
+}

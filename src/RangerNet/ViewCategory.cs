@@ -1,0 +1,8 @@
+namespace RangerNet
+{
+    public enum ViewCategory
+    {
+        Player,
+        Scene,
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The start, the host's part: registers the scene table and the prefab table (scenes and prefabs
+/// are data in Unity), points the game at the server on this machine, loads Splash and runs the
+/// frame loop. Each input line "ObjectName Method [argument]" is delivered with SendMessage.
+/// </summary>
+public static partial class Start
+{
+    public static void Main(string[] args)
+    {
+        GlobalManager.serverIP = Setting("TANK_SERVER", "127.0.0.1");
+        ApiManager.port = int.Parse(Setting("TANK_API_PORT", "5080"));
+        NetWorkSend.port = int.Parse(Setting("TANK_RELAY_PORT", "5055"));
+        Register();
+        SceneManager.LoadScene("Splash");
+
+        var reader = new Thread(() =>
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                string l = line;
+                Engine.Post(() => Deliver(l));
+            }
+            Engine.Post(() => Engine.QuitRequested = true);
+        });
+        reader.IsBackground = true;
+        reader.Start();
+
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!Engine.QuitRequested)
+        {
+            Engine.Step();
+            int wait = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
+            if (wait > 0) Thread.Sleep(wait);
+        }
+    }
+
+    static string Setting(string name, string fallback)
+    {
+        return Environment.GetEnvironmentVariable(name) ?? fallback;
+    }
+
+    // "ObjectName Method [argument]": the way a button or a phone SDK reaches a script
+    public static void Deliver(string line)
+    {
+        string[] parts = line.Trim().Split(new[] { ' ' }, 3);
+        if (parts.Length < 2) return;
+        GameObject go = GameObject.Find(parts[0]);
+        if (go == null) { Debug.Log("no object " + parts[0]); return; }
+        if (parts.Length == 3) go.SendMessage(parts[1], parts[2]);
+        else go.SendMessage(parts[1]);
+    }
+
+    public static void Register()
+    {
+        RegisterMenuScenes();
+        RegisterMatchScenes();
+    }
+
+    // A child object under parent carrying the components; hidden when active is false.
+    static GameObject Obj(string name, Transform parent, params Type[] components)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    static GameObject Hidden(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = Obj(name, parent, components);
+        go.SetActive(false);
+        return go;
+    }
+}

@@ -1,0 +1,5 @@
+public enum WXScene
+{
+    WXSceneSession = 0,
+    WXSceneTimeline = 1,
+}

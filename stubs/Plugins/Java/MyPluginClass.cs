@@ -1,0 +1,25 @@
+// Stand-in for the Android share plugin com.belvotix.tankbattle2.MyPluginClass (image share to a chat session or timeline).
+using UnityEngine;
+
+namespace com.belvotix.tankbattle2
+{
+    public class MyPluginClass
+    {
+        // What was shared last (for tests): scene 0 session, 1 timeline; the PNG and its thumbnail.
+        public static int LastScene;
+        public static byte[] LastImage, LastThumb;
+
+        public static MyPluginClass GetInstance(string goName)
+        {
+            return new MyPluginClass();
+        }
+
+        public void ShareImage(int scene, byte[] image, byte[] thumb)
+        {
+            LastScene = scene;
+            LastImage = image;
+            LastThumb = thumb;
+            Debug.Log("MyPluginClass ShareImage " + scene + " " + image.Length + " bytes");
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Job 7: the profile store.
+public class ProfileStoreTests
+{
+    [Fact]
+    public void SavedProfileIsEncryptedAndReadsBack()
+    {
+        World.Begin();
+        UserData user = GameData.getResourcesData<UserData>();
+        user.Name = "坦克手";
+        user.Gold = 1234;
+        GameData.saveData(user);
+
+        string file = Directory.GetFiles(Application.persistentDataPath, "*UserData.json")[0];
+        Assert.DoesNotContain("1234", File.ReadAllText(file));
+        UserData back = GameData.getData<UserData>();
+        Assert.Equal("坦克手", back.Name);
+        Assert.Equal(1234, back.Gold);
+        Assert.Equal(user.Heros.Count, back.Heros.Count);
+    }
+
+    [Fact]
+    public void TablesAndTextsLoadFromTheLanguageFolder()
+    {
+        World.Begin();
+        Assert.Equal(2, GameData.getSingleData<TankData>(2).ID);
+        Assert.False(string.IsNullOrEmpty(GameData.getText("92")));
+    }
+}
