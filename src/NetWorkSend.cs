@@ -13,6 +13,7 @@ using UnityEngine;
 /// RangerHandle events and IRunCallback calls. Lives on the NetManager prefab beside
 /// ServerProxyManager and RangerNetCallback.
 /// </summary>
+[RequireComponent(typeof(ServerProxyManager))]
 public class NetWorkSend : MonoBehaviour
 {
     public static NetWorkSend Instance;
@@ -39,11 +40,6 @@ public class NetWorkSend : MonoBehaviour
     {
         Instance = this;
         proxy = GetComponent<ServerProxyManager>();
-        foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
-        {
-            if (mb is IRunCallback)
-                callback = (IRunCallback)mb;
-        }
         proxy.Subscribe(UserMessage.LeaveQueue, OnMsgLeaveQueue);
         proxy.Subscribe(UserMessage.JoinRoom, OnMsgJoinRoom);
         proxy.Subscribe(UserMessage.JoinRoomError, OnMsgJoinRoomError);
@@ -63,6 +59,11 @@ public class NetWorkSend : MonoBehaviour
 
     private void Start()
     {
+        foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+        {
+            if (mb is IRunCallback)
+                callback = (IRunCallback)mb;
+        }
         // Registers the user with the relay (mode None), so friends see this one online.
         RangerNetwork.Connect();
     }
@@ -75,7 +76,7 @@ public class NetWorkSend : MonoBehaviour
 
     private void Update()
     {
-        if (!RangerHandle.isInBattleScene || RangerNetwork.player == null)
+        if (!RangerHandle.isInBattleScene || RangerNetwork.player == null || RangerNetwork.OffLine)
             return;
         if (pendingDestroys.Count > 0)
         {

@@ -169,6 +169,8 @@ public class ServerProxyManager : MonoBehaviour
     {
         // Starts connecting under the coroutine name "Without".
         enabled = true;        
+        mProxy.OnMessage -= OnMessage;
+        mProxy.OnServerDisconnect -= RaiseOnDisconnect;
         mProxy.OnMessage += OnMessage;
         mProxy.OnServerDisconnect += RaiseOnDisconnect;
 

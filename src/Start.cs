@@ -16,6 +16,9 @@ public static partial class Start
         GlobalManager.serverIP = Setting("TANK_SERVER", "127.0.0.1");
         ApiManager.port = int.Parse(Setting("TANK_API_PORT", "5080"));
         NetWorkSend.port = int.Parse(Setting("TANK_RELAY_PORT", "5055"));
+        // a second client on this machine needs its own device id and save folder
+        SystemInfo.deviceUniqueIdentifier = Setting("TANK_DEVICE_ID", SystemInfo.deviceUniqueIdentifier);
+        Application.persistentDataPath = Setting("TANK_DATA", Application.persistentDataPath);
         Register();
         SceneManager.LoadScene("Splash");
 

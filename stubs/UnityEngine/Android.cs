@@ -20,6 +20,13 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { return Result<T>(Invoke(instance, methodName, args, BindingFlags.Instance)); }
         public void CallStatic(string methodName, params object[] args) { Invoke(null, methodName, args, BindingFlags.Static); }
         public T CallStatic<T>(string methodName, params object[] args) { return Result<T>(Invoke(null, methodName, args, BindingFlags.Static)); }
+        public T GetStatic<T>(string fieldName)
+        {
+            FieldInfo f = type.GetField(fieldName, BindingFlags.Public | BindingFlags.Static);
+            PropertyInfo p = f == null ? type.GetProperty(fieldName, BindingFlags.Public | BindingFlags.Static) : null;
+            if (f == null && p == null) throw new MissingMemberException(type.FullName, fieldName);
+            return Result<T>(f != null ? f.GetValue(null) : p.GetValue(null, null));
+        }
 
         object Invoke(object target, string name, object[] args, BindingFlags kind)
         {

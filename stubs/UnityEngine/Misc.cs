@@ -94,7 +94,9 @@ namespace UnityEngine
             }
             return b.ToString();
         }
-        public static void Save()
+        static readonly object gate = new object();
+        public static void Save() { lock (gate) Write(); }
+        static void Write()
         {
             Dictionary<string, object> d = Prefs();
             StringBuilder b = new StringBuilder();
@@ -107,17 +109,17 @@ namespace UnityEngine
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllText(FilePath, b.ToString(), new UTF8Encoding(false));
         }
-        static void Set(string key, object v) { Prefs()[key] = v; Save(); }
-        static T Get<T>(string key, T def) { object v; return Prefs().TryGetValue(key, out v) && v is T ? (T)v : def; }
+        static void Set(string key, object v) { lock (gate) { Prefs()[key] = v; Write(); } }
+        static T Get<T>(string key, T def) { object v; lock (gate) return Prefs().TryGetValue(key, out v) && v is T ? (T)v : def; }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static bool HasKey(string key) { return Prefs().ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Prefs().Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs().Clear(); Save(); }
+        public static bool HasKey(string key) { lock (gate) return Prefs().ContainsKey(key); }
+        public static void DeleteKey(string key) { lock (gate) if (Prefs().Remove(key)) Write(); }
+        public static void DeleteAll() { lock (gate) { Prefs().Clear(); Write(); } }
     }
 
     public static class Screen

@@ -30,10 +30,12 @@ namespace UnityEngine
 
         internal static void Fill(List<GameObject> ctx, bool template)
         {
-            foreach (GameObject g in ctx.ToArray()) FillObject(g, ctx, 0);
+            foreach (GameObject g in ctx.ToArray()) FillObject(g, ctx, 0, template);
+            made.Clear();
         }
 
-        static void FillObject(GameObject g, List<GameObject> ctx, int depth)
+        // a prefab cannot point at a scene's script: there a script-typed field gets no new child
+        static void FillObject(GameObject g, List<GameObject> ctx, int depth, bool template)
         {
             if (g.destroyed) return;
             foreach (Component c in g.components.ToArray())
@@ -42,8 +44,9 @@ namespace UnityEngine
                 foreach (FieldInfo f in RefFields(c.GetType()))
                 {
                     if (f.GetValue(c) != null) continue;
-                    Object v = Existing(f, ctx);
-                    if (v == null && depth < MaxDepth) v = NewChild(g, f, ctx, depth);
+                    Object v = Existing(g, f, ctx);
+                    if (v == null && depth < MaxDepth && !(template && f.FieldType != typeof(GameObject) && f.FieldType.Assembly != typeof(Object).Assembly))
+                        v = NewChild(g, f, ctx, depth, template);
                     if (v != null) f.SetValue(c, v);
                 }
             }
@@ -62,17 +65,20 @@ namespace UnityEngine
             return cache[t] = l.ToArray();
         }
 
-        // an object of the build named after the field, else (for scripts and cameras) one already carrying the type
-        static Object Existing(FieldInfo f, List<GameObject> ctx)
+        static readonly HashSet<GameObject> made = new HashSet<GameObject>();
+
+        // an object of the build named after the field (under the owner first), else (for scripts and cameras) one already carrying the type
+        static Object Existing(GameObject owner, FieldInfo f, List<GameObject> ctx)
         {
             Type t = f.FieldType;
-            foreach (GameObject g in ctx)
-                if (!g.destroyed && string.Equals(g.name, f.Name, StringComparison.OrdinalIgnoreCase))
-                {
-                    if (t == typeof(GameObject)) return g;
-                    Component c = g.GetComponent(t);
-                    if (c != null) return c;
-                }
+            foreach (bool under in new[] { true, false })
+                foreach (GameObject g in ctx)
+                    if (!g.destroyed && string.Equals(g.name, f.Name, StringComparison.OrdinalIgnoreCase) && (under ? g.tr.IsChildOf(owner.tr) : !made.Contains(g)))
+                    {
+                        if (t == typeof(GameObject)) return g;
+                        Component c = g.GetComponent(t);
+                        if (c != null) return c;
+                    }
             if (t == typeof(GameObject) || t.Assembly == typeof(Object).Assembly && !typeof(Camera).IsAssignableFrom(t)) return null;
             foreach (GameObject g in ctx)
             {
@@ -83,17 +89,18 @@ namespace UnityEngine
             return null;
         }
 
-        static Object NewChild(GameObject owner, FieldInfo f, List<GameObject> ctx, int depth)
+        static Object NewChild(GameObject owner, FieldInfo f, List<GameObject> ctx, int depth, bool template)
         {
             Type t = f.FieldType;
             if (t != typeof(GameObject) && (t.IsAbstract || t.IsInterface)) return null;
             GameObject n = new GameObject(f.Name);
+            made.Add(n);
             n.tr.SetParent(owner.tr, false);
             Object v = n;
             if (t == typeof(Transform)) v = n.tr;
             else if (t != typeof(GameObject)) v = n.AddComponent(t);
             if (f.Name.IndexOf("Panel", StringComparison.OrdinalIgnoreCase) >= 0 || t.Name.Contains("Panel")) n.activeSelfFlag = false;
-            FillObject(n, ctx, depth + 1);
+            FillObject(n, ctx, depth + 1, template);
             return v;
         }
     }

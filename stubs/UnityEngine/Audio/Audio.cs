@@ -18,7 +18,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return playing && (loop || (clip != null && Time.time < startTime + clip.length)); }
+            get { return playing && clip != null && (loop || Time.time < startTime + clip.length); }
         }
 
         public void Play()
