@@ -247,7 +247,7 @@ public class MainUIController : MonoBehaviourBase
                             moreButtonPanel.GetComponent<MoreButtonsPanelViewModel>().getGiftBagButton.gameObject.SetActive(false);
                             GlobalManager.AddGold(500);
                             GlobalManager.AddShareCount(200);
-                            Purchaser Purchaser = GameObject.FindObjectOfType<Purchaser>();
+                            Purchaser Purchaser = storePanel.GetComponent<Purchaser>();
                             Purchaser.MiGuBuySuccess("16");
                             TipsManager.Show("已领取!", null);
                             return;
@@ -726,6 +726,7 @@ public class MainUIController : MonoBehaviourBase
             sceneFader.FadeTo("Loading");
             GlobalManager.modeCategory = ModeCategory.Melee;
             GlobalManager.CustomRoomEvent = RangerNet.CustomRoomEvent.None;
+            RangerNet.RangerNetwork.OffLine = true;
             playSoundEffect("sound-ui-opera");
         }
         else
@@ -784,6 +785,7 @@ public class MainUIController : MonoBehaviourBase
         {
             GlobalManager.modeCategory = ModeCategory.Team;
             GlobalManager.CustomRoomEvent = RangerNet.CustomRoomEvent.None;
+            RangerNet.RangerNetwork.OffLine = true;
             GlobalManager.loadingSceneName = "Team";
             sceneFader.FadeTo("Loading");
         }
@@ -806,6 +808,7 @@ public class MainUIController : MonoBehaviourBase
         playSoundEffect("sound-ui-opera");
         GlobalManager.modeCategory = ModeCategory.Royale;
         GlobalManager.CustomRoomEvent = RangerNet.CustomRoomEvent.None;
+        RangerNet.RangerNetwork.OffLine = true;
         GlobalManager.loadingSceneName = "Royale";
         sceneFader.FadeTo("Loading");
         royaleIntroduction.gameObject.SetActive(false);

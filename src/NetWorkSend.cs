@@ -179,11 +179,12 @@ public class NetWorkSend : MonoBehaviour
     }
 
     /// <summary>
-    /// Queues for Team together with the given players, who land in the same room.
+    /// Queues the party (the given players, who land in the same room) in the party room's mode.
     /// </summary>
     public void StartTeamQueueUp(List<RangerPlayer> players)
     {
-        SendQueue(QueueMode.Team, (short)GlobalManager.getUserData().Rank, players);
+        ModeCategory mode = RangerNetwork.room != null ? RangerNetwork.room.GetCustomModeCategory() : GlobalManager.MatchBattleModeCategory;
+        SendQueue(mode == ModeCategory.Royale ? QueueMode.Royale : mode == ModeCategory.Team ? QueueMode.Team : QueueMode.Melee, (short)GlobalManager.getUserData().Rank, players);
     }
 
     private void SendQueue(QueueMode mode, short rank, List<RangerPlayer> party)
@@ -364,7 +365,9 @@ public class NetWorkSend : MonoBehaviour
 
     private void OnMsgJoinRoomError(BinaryReader br)
     {
-        callback.OnJoinRoomError((ErrorCode)br.ReadInt16());
+        ErrorCode error = (ErrorCode)br.ReadInt16();
+        Debug.Log("relay: join refused, " + error);
+        callback.OnJoinRoomError(error);
     }
 
     private void OnMsgJoinRoom(BinaryReader br)
@@ -383,6 +386,7 @@ public class NetWorkSend : MonoBehaviour
         RangerNetwork.room = room;
         RangerNetwork.masterClientID = master;
         RangerNetwork.player = RangerHandle.GetPlayer(RangerNetwork.userID);
+        Debug.Log("relay: in room " + room.ID + ", master " + master + ", " + count + " players");
         if (RangerNetwork.player != null)
         {
             RangerNetwork.player.SetRank();
@@ -399,6 +403,7 @@ public class NetWorkSend : MonoBehaviour
             return;
         RangerNetwork.room.playerList.RemoveAll(p => p.ID == player.ID);
         RangerNetwork.room.playerList.Add(player);
+        Debug.Log("relay: " + player.ID + " joined");
         callback.OnCampChanged(player.ID);
         callback.OnNewPlayerJoinMatchCustomRoom(player.ID);
     }
@@ -412,6 +417,7 @@ public class NetWorkSend : MonoBehaviour
         RangerHandle.RemovePlayer(userID);
         bool switched = master != RangerNetwork.masterClientID;
         RangerNetwork.masterClientID = master;
+        Debug.Log("relay: " + userID + " left, master " + master);
         callback.OnLevelRoom(userID);
         if (switched)
             callback.OnMasterSwitch();
@@ -443,6 +449,7 @@ public class NetWorkSend : MonoBehaviour
             mode = ModeCategory.Melee;
         // The battle controllers read the mode they are played in.
         GlobalManager.modeCategory = mode;
+        Debug.Log("relay: battle " + mode);
         ClearEvents();
         RangerHandle.isInBattleScene = false;
         GlobalManager.loadSceneLoading(mode.ToString());
@@ -568,10 +575,12 @@ public class NetWorkSend : MonoBehaviour
         {
             string name = br.ReadUnicodeLengthString(16);
             int roomID = br.ReadInt32();
+            Debug.Log("relay: " + name + " invites to room " + roomID);
             callback.OnReceiveMatchInvite(new object[] { name, roomID });
         }
         else if (op == FriendOp.MessageNotify)
         {
+            Debug.Log("relay: friend request notice");
             callback.OnReceiveFriendMessageNotify();
         }
     }

@@ -104,6 +104,7 @@ public class StorePanelItem : MonoBehaviour
                     if (user.Gold >= price)
                     {
                         GlobalManager.AddGold(-(int)price);
+                        purchaser.MiGuBuySuccess(chargePointID.ToString());
                     }
                     else
                     {
@@ -114,6 +115,7 @@ public class StorePanelItem : MonoBehaviour
                     if (user.CurrencyGem >= price)
                     {
                         GlobalManager.AddCurrencyGem(-(int)price);
+                        purchaser.MiGuBuySuccess(chargePointID.ToString());
                     }
                     else
                     {

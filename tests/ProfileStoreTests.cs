@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -28,5 +29,24 @@ public class ProfileStoreTests
         World.Begin();
         Assert.Equal(2, GameData.getSingleData<TankData>(2).ID);
         Assert.False(string.IsNullOrEmpty(GameData.getText("92")));
+    }
+
+    [Fact]
+    public void AnOldSaveGetsTheNewTanksAndRunesBackfilled()
+    {
+        World.Begin();
+        UserData user = GameData.getResourcesData<UserData>();
+        user.Heros.RemoveAll(h => h.ID == 5);
+        user.RunesAvaiable.RemoveAll(r => r.RuneID == 5);
+        user.Runes = null;
+        GameData.saveData(user);
+
+        GameData.initUserData();
+        UserData back = GameData.getData<UserData>();
+        UserHeroData tank = back.Heros.Single(h => h.ID == 5);
+        Assert.False(tank.IsUnLocked);
+        Assert.Equal(1, tank.Level);
+        Assert.Equal(0, back.RunesAvaiable.Single(r => r.RuneID == 5).Count);
+        Assert.Single(back.Runes);
     }
 }

@@ -32,17 +32,30 @@ public static class World
             statics = Snapshot();
             Start.Register();
         }
-        Engine.Reset();
-        Restore();
         string dir = Path.Combine(Path.GetTempPath(), "tank-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        Fresh(dir);
+        Application.platform = RuntimePlatform.Android;
+        if (scene != null) Load(scene);
+    }
+
+    // A new run of the program on this machine: the engine and the game's statics as at start, the save kept.
+    public static void Restart(string scene)
+    {
+        Fresh(Application.persistentDataPath);
+        Load(scene);
+    }
+
+    static void Fresh(string dir)
+    {
+        Engine.Reset();
+        Restore();
+        UnityEngine.Random.InitState(1);
         Application.persistentDataPath = dir;
         Application.dataPath = dir;
-        Application.platform = RuntimePlatform.Android;
         GlobalManager.serverIP = "127.0.0.1";
         ApiManager.port = HttpPort;
         NetWorkSend.port = RelayPort;
-        if (scene != null) Load(scene);
     }
 
     public static void Load(string scene)
@@ -80,14 +93,20 @@ public static class World
                 if (t.ContainsGenericParameters) continue;
                 try { RuntimeHelpers.RunClassConstructor(t.TypeHandle); } catch (Exception) { continue; }
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) list.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+                    if (!f.IsLiteral && (!f.IsInitOnly || f.GetValue(null) is ICollection)) list.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
             }
         return list;
     }
 
     static void Restore()
     {
-        foreach (var p in statics) p.Key.SetValue(null, Copy(p.Value));
+        foreach (var p in statics)
+        {
+            if (!p.Key.IsInitOnly) { p.Key.SetValue(null, Copy(p.Value)); continue; }
+            object now = p.Key.GetValue(null);
+            if (now is IDictionary) { ((IDictionary)now).Clear(); foreach (DictionaryEntry e in (IDictionary)p.Value) ((IDictionary)now)[e.Key] = e.Value; }
+            else if (now is IList && !(now is Array)) { ((IList)now).Clear(); foreach (object o in (IList)p.Value) ((IList)now).Add(o); }
+        }
     }
 
     static object Copy(object v)

@@ -171,6 +171,7 @@ namespace BelvoTix
             {
                 SetDecoration(hero.CurrentDecorations);
             }
+            executeAbility(TriggerScene.被动触发, this);
         }
 
         /// <summary>
@@ -206,6 +207,36 @@ namespace BelvoTix
             FireSuppressionFire();
             Magnet();
             Poison();
+            if (!(this is Enemy) && cb != null && cb.character == gameObject)
+            {
+                PlayerControl();
+            }
+        }
+
+        /// <summary>
+        /// 摇杆:乱斗和大逃杀的界面自己处理,其他模式坦克直接按摇杆移动.
+        /// </summary>
+        private void PlayerControl()
+        {
+            GameObject ui = GameObject.Find("UI");
+            MeleeUIController muc = ui != null ? ui.GetComponent<MeleeUIController>() : null;
+            RoyaleUIController ruc = ui != null ? ui.GetComponent<RoyaleUIController>() : null;
+            if (muc != null)
+            {
+                muc.playerControl();
+            }
+            else if (ruc != null)
+            {
+                ruc.playerControl();
+            }
+            else
+            {
+                Vector3 vec = new Vector3(CnControls.CnInputManager.GetAxis("Horizontal"), CnControls.CnInputManager.GetAxis("Vertical"));
+                if (vec.sqrMagnitude > 0.001f)
+                {
+                    SenstiveMove(vec);
+                }
+            }
         }
 
         /// <summary>

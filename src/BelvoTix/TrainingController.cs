@@ -23,6 +23,7 @@ namespace BelvoTix
 
         void Start()
         {
+            RangerNetwork.OffLine = true;
             SpawPlayer();
             //获取起始点
             character.transform.position = points[0].transform.position;

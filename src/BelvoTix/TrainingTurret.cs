@@ -31,6 +31,8 @@ namespace BelvoTix
                 TrainingController tc = FindObjectOfType<TrainingController>();
                 if (tc != null)
                 {
+                    //靶子打完,出现敌人开始对战.
+                    tc.SpawSingleComputer(tc.points[tc.points.Count - 1].transform.position, TrainingController.ENEMY_RATE);
                     tc.IsPKStart = true;
                     GameObject ui = GameObject.Find("UI");
                     TrainingUIController tuc = ui != null ? ui.GetComponent<TrainingUIController>() : null;

@@ -49,6 +49,8 @@ namespace RangerNet
             }
             set
             {
+                // back online: the local room of offline play is gone
+                if (offLine && !value) room = null;
                 offLine = value;
                 if (value)
                 {

@@ -240,7 +240,7 @@ namespace GameServer
                         foreach (string uid in party)
                         {
                             Client mate = Find(uid);
-                            if (mate != null && mate != c && mate.Room == null && mate.Queue == QueueMode.None)
+                            if (mate != null && mate != c && (mate.Room == null || mate.Room == room) && mate.Queue == QueueMode.None)
                                 Enqueue(mate, mode);
                         }
                     }
