@@ -14,6 +14,7 @@ public static partial class Start
     public static void Main(string[] args)
     {
         GlobalManager.serverIP = Setting("TANK_SERVER", "127.0.0.1");
+        BelvoTix.SplashUIController.SERVER_HOST = GlobalManager.serverIP;
         ApiManager.port = int.Parse(Setting("TANK_API_PORT", "5080"));
         NetWorkSend.port = int.Parse(Setting("TANK_RELAY_PORT", "5055"));
         // a second client on this machine needs its own device id and save folder
@@ -36,9 +37,12 @@ public static partial class Start
         reader.Start();
 
         var clock = System.Diagnostics.Stopwatch.StartNew();
+        string shown = null;
         while (!Engine.QuitRequested)
         {
             Engine.Step();
+            string scene = SceneManager.GetActiveScene().name;
+            if (scene != shown) Console.WriteLine("scene " + (shown = scene));
             int wait = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
             if (wait > 0) Thread.Sleep(wait);
         }
@@ -56,6 +60,8 @@ public static partial class Start
         if (parts.Length < 2) return;
         GameObject go = GameObject.Find(parts[0]);
         if (go == null) { Debug.Log("no object " + parts[0]); return; }
+        // the store's grants follow a paid order or a watched ad, never a line
+        if (go.GetComponent<Purchaser>() != null && (parts[1] == "MiGuBuySuccess" || parts[1] == "AdsFinished")) { Debug.Log("refused " + parts[1]); return; }
         if (parts.Length == 3) go.SendMessage(parts[1], parts[2]);
         else go.SendMessage(parts[1]);
     }

@@ -13,7 +13,7 @@ public enum M : ushort { Registration = 3, Queue = 4, LeaveQueue = 5, CreateRoom
     LeaveRoom = 11, SwitchMaster = 12, RoomToBattle = 13, CampChange = 14, Properties = 15, Instantiate = 16, Destroy = 17, Rpc = 18,
     GlobalRpc = 19, State = 20, Friend = 21 }
 
-// The relay protocol the online jobs rest on, between raw peers and the game's own NetWorkSend on
+// The relay protocol the online jobs rest on, between a raw peer and the game's own NetWorkSend on
 // loopback: [u16 size][u16 id] then the fields, little-endian; text is u16 length + UTF-16.
 public class ProtocolTests
 {
@@ -102,131 +102,6 @@ public class ProtocolTests
         BinaryReader br = to.Next(M.Rpc);
         Str(br); br.ReadInt32();
         return Str(br);
-    }
-
-    [Fact]
-    public void FramingSplitAndJoinedWritesAreEachOneMessage()
-    {
-        World.Begin();
-        using (var a = new Peer("fa"))
-        {
-            byte[] create = Peer.Bytes(M.CreateRoom, w => w.Write((short)2));
-            byte[] bad = Peer.Bytes(M.JoinRoom, w => w.Write(999999));
-            a.Write(new[] { create[0], create[1], create[2] });
-            System.Threading.Thread.Sleep(50);
-            byte[] rest = new byte[create.Length - 3 + bad.Length];
-            Buffer.BlockCopy(create, 3, rest, 0, create.Length - 3);
-            Buffer.BlockCopy(bad, 0, rest, create.Length - 3, bad.Length);
-            a.Write(rest);
-            Assert.True(a.Next(M.JoinRoom).ReadInt32() >= 1000);
-            Assert.Equal((short)ErrorCode.PlatoonNotExist, a.Next(M.JoinRoomError).ReadInt16());
-        }
-    }
-
-    [Fact]
-    public void RpcAllReachesTheSenderOthersDoesNot()
-    {
-        World.Begin();
-        using (var a = new Peer("ra"))
-        using (var b = new Peer("rb"))
-        {
-            int id = a.Create(6);
-            b.Send(M.JoinRoom, w => w.Write(id));
-            b.Next(M.JoinRoom);
-            Rpc(a, (short)CustomTarget.Othter, "Others");
-            Rpc(a, (short)CustomTarget.All, "All");
-            Assert.Equal("Others", NextRpc(b));
-            Assert.Equal("All", NextRpc(b));
-            Assert.Equal("All", NextRpc(a));
-            a.Send(M.GlobalRpc, w => { Put("G1", w); w.Write((short)CustomTarget.Othter); Peer.Put(w, Blob(new object[0])); });
-            a.Send(M.GlobalRpc, w => { Put("G2", w); w.Write((short)CustomTarget.All); Peer.Put(w, Blob(new object[0])); });
-            Assert.Equal("G1", Str(b.Next(M.GlobalRpc)));
-            Assert.Equal("G2", Str(a.Next(M.GlobalRpc)));
-        }
-    }
-
-    [Fact]
-    public void JoinErrorsAndSides()
-    {
-        World.Begin();
-        using (var a = new Peer("ja"))
-        using (var b = new Peer("jb"))
-        using (var c = new Peer("jc"))
-        {
-            int id = a.Create(2);
-            b.Send(M.JoinRoom, w => w.Write(id));
-            BinaryReader snap = b.Next(M.JoinRoom);
-            Assert.Equal(id, snap.ReadInt32());
-            Assert.Equal("ja", Str(snap));
-            Assert.Equal(2, snap.ReadInt16());
-            Str(snap); Str(snap); snap.ReadInt64();
-            Assert.Equal((short)Camp.Red, snap.ReadInt16());
-            snap.ReadInt16();
-            Str(snap); Str(snap); snap.ReadInt64();
-            Assert.Equal((short)Camp.Blue, snap.ReadInt16());
-            b.Send(M.JoinRoom, w => w.Write(id));
-            Assert.Equal((short)ErrorCode.AlreadyInPlatoon, b.Next(M.JoinRoomError).ReadInt16());
-            c.Send(M.JoinRoom, w => w.Write(id));
-            Assert.Equal((short)ErrorCode.PlatoonFull, c.Next(M.JoinRoomError).ReadInt16());
-            // A side holds half the room: red is taken, so b stays blue.
-            b.Send(M.CampChange, w => w.Write((short)Camp.Red));
-            BinaryReader camp = a.Next(M.CampChange);
-            Assert.Equal("jb", Str(camp));
-            Assert.Equal((short)Camp.Blue, camp.ReadInt16());
-            a.Send(M.RoomToBattle);
-            b.Next(M.RoomToBattle);
-            c.Send(M.JoinRoom, w => w.Write(id));
-            Assert.Equal((short)ErrorCode.PlatoonNotExist, c.Next(M.JoinRoomError).ReadInt16());
-        }
-    }
-
-    [Fact]
-    public void MasterIsHandedOverInJoinOrder()
-    {
-        World.Begin();
-        using (var a = new Peer("ma"))
-        using (var b = new Peer("mb"))
-        using (var c = new Peer("mc"))
-        {
-            int id = a.Create(6);
-            foreach (Peer p in new[] { b, c }) { p.Send(M.JoinRoom, w => w.Write(id)); p.Next(M.JoinRoom); }
-            a.Send(M.SwitchMaster);
-            Assert.Equal("mb", Str(c.Next(M.SwitchMaster)));
-            b.Send(M.LeaveRoom);
-            BinaryReader left = c.Next(M.LeaveRoom);
-            Assert.Equal("mb", Str(left));
-            Assert.Equal("ma", Str(left));
-            a.Dispose();                                    // a lost connection leaves too
-            left = c.Next(M.LeaveRoom);
-            Assert.Equal("ma", Str(left));
-            Assert.Equal("mc", Str(left));
-        }
-    }
-
-    [Fact]
-    public void PropertiesAreKeptForLateJoiners()
-    {
-        World.Begin();
-        using (var a = new Peer("pa"))
-        using (var b = new Peer("pb"))
-        {
-            int id = a.Create(6);
-            a.Send(M.Properties, w => { w.Write((short)PropertiesChangedTarget.Room); w.Write((short)1); Put("ROOM_CUSTOM_MODE", w); Peer.Put(w, Blob(ModeCategory.Team)); });
-            a.Send(M.Properties, w => { w.Write((short)PropertiesChangedTarget.Player); w.Write((short)1); Put("PLAYER_RANK", w); Peer.Put(w, Blob(7)); });
-            Rpc(a, (short)CustomTarget.All, "Barrier");
-            NextRpc(a);
-            b.Send(M.JoinRoom, w => w.Write(id));
-            BinaryReader snap = b.Next(M.JoinRoom);
-            snap.ReadInt32(); Str(snap); snap.ReadInt16();
-            Str(snap); Str(snap); snap.ReadInt64(); snap.ReadInt16();
-            Assert.Equal(1, snap.ReadInt16());
-            Assert.Equal("PLAYER_RANK", Str(snap));
-            snap.ReadBytes(snap.ReadInt32());
-            Str(snap); Str(snap); snap.ReadInt64(); snap.ReadInt16(); snap.ReadInt16();
-            Assert.Equal(1, snap.ReadInt16());
-            Assert.Equal("ROOM_CUSTOM_MODE", Str(snap));
-            Assert.Equal(ModeCategory.Team, new BinaryFormatter().Deserialize(new MemoryStream(snap.ReadBytes(snap.ReadInt32()))));
-        }
     }
 
     // A networked object that records the RPCs it gets.

@@ -54,6 +54,7 @@ public static class World
         Application.persistentDataPath = dir;
         Application.dataPath = dir;
         GlobalManager.serverIP = "127.0.0.1";
+        BelvoTix.SplashUIController.SERVER_HOST = "127.0.0.1";
         ApiManager.port = HttpPort;
         NetWorkSend.port = RelayPort;
     }

@@ -22,7 +22,7 @@ namespace BelvoTix
         const string PrivacyPolicyEnglish = "https://privacy.game.example/policy";
         const string PrivacyPolicyChinese = "https://privacy.game.example/policy";
 
-        const string SERVER_HOST = "tankserverip.game.example";
+        public static string SERVER_HOST = "tankserverip.game.example";
 
         string gameVersion = string.Empty;
         string redirectURL = string.Empty;

@@ -67,7 +67,6 @@ namespace GameServer
         TcpListener mListener;
         Socket mUdp;
         int mUdpPort;
-        volatile bool mRunning;
         int mNextRoomId = 1000;
         int mNextSession = 1;
 
@@ -80,25 +79,10 @@ namespace GameServer
             mUdpPort = ((IPEndPoint)mListener.LocalEndpoint).Port;
             mUdp = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             mUdp.Bind(new IPEndPoint(address, mUdpPort));
-            mRunning = true;
             mClock.Start();
             Run(AcceptLoop);
             Run(UdpLoop);
             Run(MainLoop);
-        }
-
-        public void Stop()
-        {
-            mRunning = false;
-            mListener.Stop();
-            mUdp.Close();
-            lock (mLock)
-            {
-                foreach (Client c in mClients)
-                    c.Close();
-                mClients.Clear();
-                mRooms.Clear();
-            }
         }
 
         static void Run(ThreadStart loop)
@@ -112,7 +96,7 @@ namespace GameServer
 
         void AcceptLoop()
         {
-            while (mRunning)
+            while (true)
             {
                 Socket socket;
                 try { socket = mListener.AcceptSocket(); }
@@ -128,7 +112,7 @@ namespace GameServer
         void MainLoop()
         {
             float last = Now;
-            while (mRunning)
+            while (true)
             {
                 Thread.Sleep(2);
                 lock (mLock)
@@ -153,12 +137,12 @@ namespace GameServer
         void UdpLoop()
         {
             byte[] buf = new byte[65536];
-            while (mRunning)
+            while (true)
             {
                 EndPoint from = new IPEndPoint(IPAddress.Any, 0);
                 int n;
                 try { n = mUdp.ReceiveFrom(buf, ref from); }
-                catch (Exception) { if (mRunning) continue; break; }
+                catch (Exception) { continue; }
                 if (n < 8)
                     continue;
                 int session = BitConverter.ToInt32(buf, 0);

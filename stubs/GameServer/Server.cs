@@ -47,7 +47,6 @@ namespace GameServer
         readonly Dictionary<string, JsonData> board = new Dictionary<string, JsonData>();
         int nextId;
         HttpListener listener;
-        Relay relay;
 
         public void Start(int httpPort, int relayPort)
         {
@@ -56,16 +55,7 @@ namespace GameServer
             listener.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
             listener.Start();
             new Thread(Loop) { IsBackground = true, Name = "GameServer HTTP" }.Start();
-            relay = new Relay();
-            relay.Start(IPAddress.Loopback, relayPort);
-        }
-
-        public void Stop()
-        {
-            if (listener != null) listener.Close();
-            listener = null;
-            if (relay != null) relay.Stop();
-            relay = null;
+            new Relay().Start(IPAddress.Loopback, relayPort);
         }
 
         /// <summary>

@@ -63,7 +63,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, r => r.root == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, r => r == routine); }
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, r => r.method == methodName); }
-        public void StopAllCoroutines() { Engine.StopRoutines(this, r => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }

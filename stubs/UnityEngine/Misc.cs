@@ -36,7 +36,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
@@ -52,9 +51,7 @@ namespace UnityEngine
         static string persistent = Path.Combine(exeDir, "PersistentData");
         public static string persistentDataPath { get { Directory.CreateDirectory(persistent); return persistent; } set { persistent = value; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isEditor { get { return false; } }
         public static string version { get; set; } = "1.0";
-        public static int targetFrameRate { get; set; } = -1;
         public static void Quit() { Engine.QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
     }
@@ -95,7 +92,6 @@ namespace UnityEngine
             return b.ToString();
         }
         static readonly object gate = new object();
-        public static void Save() { lock (gate) Write(); }
         static void Write()
         {
             Dictionary<string, object> d = Prefs();
@@ -118,8 +114,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool HasKey(string key) { lock (gate) return Prefs().ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) if (Prefs().Remove(key)) Write(); }
-        public static void DeleteAll() { lock (gate) { Prefs().Clear(); Write(); } }
     }
 
     public static class Screen

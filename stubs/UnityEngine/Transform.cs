@@ -72,7 +72,6 @@ namespace UnityEngine
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 

@@ -1,4 +1,4 @@
-// Stand-in for the 4399 AdUnion Unity wrappers (context, banner, interstitial, video, splash, native ads); no ad network here.
+// Stand-in for the AdUnion Unity wrappers (context, banner, interstitial, video, splash, native ads); no ad network here.
 using UnityEngine;
 
 namespace AdUnion

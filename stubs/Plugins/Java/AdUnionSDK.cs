@@ -1,4 +1,4 @@
-// Stand-in for the Android 4399 AdUnion SDK entry com.mob4399.adunion.AdUnionSDK (init reports to its listener).
+// Stand-in for the Android AdUnion SDK entry com.mob4399.adunion.AdUnionSDK (init reports to its listener).
 using UnityEngine;
 
 namespace com.mob4399.adunion

@@ -6,9 +6,6 @@ namespace com.zalnevia.jdzj.dorteren
 {
     public class MainActivity
     {
-        // Test switch: set only by a test's own code to make paymentGem answer success.
-        public static bool PaySucceeds;
-
         public static void lodingGame()
         {
             UnityPlayer.UnitySendMessage(UnityTarget.Of("PaymentCallback"), "PaymentCallbackAcceptance", "登陆成功|" + SystemInfo.deviceUniqueIdentifier);
@@ -16,7 +13,7 @@ namespace com.zalnevia.jdzj.dorteren
 
         public static void paymentGem(string price, string name, string order)
         {
-            UnityPlayer.UnitySendMessage(UnityTarget.Of("PaymentCallback"), "PaymentCallbackAcceptance", (PaySucceeds ? "支付成功|" : "支付失败|") + order);
+            UnityPlayer.UnitySendMessage(UnityTarget.Of("PaymentCallback"), "PaymentCallbackAcceptance", "支付失败|" + order);
         }
     }
 }
