@@ -73,7 +73,7 @@ public class AchievementPanelController : UIPanelBase
             
             // The ad button reflects ad availability at build time only; it does not update if
             // loading finishes later.
-            if(AdsMain.isLoad)
+            if(AdsMain.isLoadVideo)
             {
                 item.adButton.gameObject.SetActive(true);
             }

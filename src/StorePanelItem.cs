@@ -175,7 +175,7 @@ public class StorePanelItem : MonoBehaviour
     }
 
     /// <summary>
-    /// The entry is visible only while AdsMain.isLoad is true.
+    /// The entry is visible only while AdsMain.isLoadVideo is true.
     /// </summary>
     internal void SetAdsProduct(ChargePointData data)
     {
@@ -186,7 +186,7 @@ public class StorePanelItem : MonoBehaviour
 
         btnIcon.gameObject.SetActive(true);
 
-        if (AdsMain.isLoad)
+        if (AdsMain.isLoadVideo)
         {
             gameObject.SetActive(true);
         }

@@ -253,7 +253,11 @@ public class MainMenuTests
     {
         Menu.GuestToMain();
         M.ShowStorePanel(0);
-        Assert.Equal(new[] { 1 }, Rows().Where(r => r.gameObject.activeSelf).Select(r => r.chargePointID));
+        Assert.Equal(new[] { 1, 23 }, Rows().Where(r => r.gameObject.activeSelf).Select(r => r.chargePointID));
+        Row(23).Buy();  // the ad product: a watched video gives 100 gold
+        Menu.Ad();
+        Assert.Equal(600, U.Gold);
+        U.Gold = 500;
         M.ShowStorePanel(null);
         Row(1).Buy();   // 500 gold for 10 gems
         Assert.Equal(1000, U.Gold);
