@@ -378,12 +378,12 @@ public static class Menu
     public static void Restart(string scene)
     {
         World.Restart(scene);
-        if (scene == "Splash") World.RunUntil(() => !Splash.loadingPanel.activeSelf, 15);
+        if (scene == "Splash") World.Wait(() => !Splash.loadingPanel.activeSelf);
     }
 
     public static void GuestLogin()
     {
-        World.RunUntil(() => !Splash.loadingPanel.activeSelf, 15);
+        World.Wait(() => !Splash.loadingPanel.activeSelf);
         Splash.toglePrivacy.isOn = true;
         Splash.onGuestLogin();
         Engine.Step();
@@ -411,7 +411,7 @@ public static class Menu
     {
         SystemInfo.deviceUniqueIdentifier = "device-" + Guid.NewGuid().ToString("N");
         World.Begin("Splash");
-        World.RunUntil(() => !Splash.loadingPanel.activeSelf, 15);
+        World.Wait(() => !Splash.loadingPanel.activeSelf);
         Splash.onWxLogin();
         World.RunUntil(() => Splash.setNamePanel.activeSelf, 3);
     }

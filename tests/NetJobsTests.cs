@@ -15,12 +15,7 @@ using Xunit;
 public class NetJobsTests
 {
     // Steps this world in real time until done (the other side runs at its own pace).
-    public static bool Wait(Func<bool> done, int ms = 15000)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done() && clock.ElapsedMilliseconds < ms) { Engine.Step(); Thread.Sleep(2); }
-        return done();
-    }
+    public static bool Wait(Func<bool> done, int ms = 15000) { return World.Wait(done, ms); }
 
     public static string Unique(string name) { return name + Guid.NewGuid().ToString("N").Substring(0, 6); }
 

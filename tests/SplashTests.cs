@@ -15,7 +15,7 @@ public class SplashTests
     public void FirstStartChecksTheVersionAndShowsTheLoginPanel()
     {
         World.Begin("Splash");
-        Assert.True(World.RunUntil(() => !Splash.loadingPanel.activeSelf, 15));
+        Assert.True(World.Wait(() => !Splash.loadingPanel.activeSelf));
         Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), GlobalManager.serverDateStr);   // the server's answer
         Assert.True(Splash.loginPanel.activeSelf);
         Assert.False(Splash.startPanel.activeSelf);
@@ -34,7 +34,7 @@ public class SplashTests
         try
         {
             World.Load("Splash");
-            World.RunUntil(() => Menu.Confirm() != null, 15);
+            World.Wait(() => Menu.Confirm() != null);
             Assert.Equal(GameData.getText("166"), Menu.Confirm());
             Assert.True(Splash.loadingPanel.activeSelf);
         }

@@ -68,6 +68,14 @@ public static class World
 
     public static bool RunUntil(Func<bool> done, float seconds = 10) { return Engine.RunUntil(done, seconds); }
 
+    // Steps the world in real time until done, for answers that come from other threads or programs.
+    public static bool Wait(Func<bool> done, int ms = 15000)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.ElapsedMilliseconds < ms) { Engine.Step(); System.Threading.Thread.Sleep(2); }
+        return done();
+    }
+
     public static string SceneName { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
