@@ -375,6 +375,10 @@ public class NetJobsTests
                     {
                         Tank other = TankOf(b.Device);
                         Assert.True(Wait(() => other.LifeBase > 0));
+                        // the safe room keeps whoever stands in it from harm: this fight happens outside it
+                        foreach (SafeRoom room in UnityEngine.Object.FindObjectsOfType<SafeRoom>()) room.transform.position += new Vector3(1000, 0, 0);
+                        Engine.RunFor(0.1f);
+                        Assert.False(other.IsProtection);
                         int life = other.Life;
                         Assert.True(Wait(() => Fight(other) && other.Life < life, 30000), "damage " + other.IsProtection + " " + Vector3.Distance(Play.Me.transform.position, other.transform.position) + " " + other.DodgeChance + " " + Play.Me.transform.position + other.transform.position);
                         Assert.True(Wait(() => Fight(other) && (other.IsDead || !other.gameObject.activeSelf), 30000), "dead");
