@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -58,12 +60,39 @@ public static partial class Start
     {
         string[] parts = line.Trim().Split(new[] { ' ' }, 3);
         if (parts.Length < 2) return;
-        GameObject go = GameObject.Find(parts[0]);
+        GameObject go = Find(parts[0]);
         if (go == null) { Debug.Log("no object " + parts[0]); return; }
         // the store's grants follow a paid order or a watched ad, never a line
         if (go.GetComponent<Purchaser>() != null && (parts[1] == "MiGuBuySuccess" || parts[1] == "AdsFinished")) { Debug.Log("refused " + parts[1]); return; }
-        if (parts.Length == 3) go.SendMessage(parts[1], parts[2]);
-        else go.SendMessage(parts[1]);
+        object arg = parts.Length == 3 ? parts[2] : null;
+        // a touch: "x,y" is the finger's screen position
+        if (parts[1].StartsWith("OnPointer") || parts[1] == "OnDrag")
+        {
+            string[] xy = (parts.Length == 3 ? parts[2] : "0,0").Split(',');
+            arg = new PointerEventData(null) { position = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)) };
+        }
+        go.SendMessage(parts[1], arg);
+    }
+
+    // "Path#n[/child]": the n-th active object at that path (1-based, in the order they were made), for rows that share a name
+    static GameObject Find(string path)
+    {
+        int hash = path.IndexOf('#');
+        if (hash < 0) return GameObject.Find(path);
+        int slash = path.IndexOf('/', hash);
+        if (slash < 0) slash = path.Length;
+        int n = int.Parse(path.Substring(hash + 1, slash - hash - 1));
+        string[] names = path.Substring(0, hash).Trim('/').Split('/');
+        foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<GameObject>())
+        {
+            Transform t = g.transform;
+            int i = names.Length - 1;
+            for (; i >= 0 && t != null && t.name == names[i]; i--) t = t.parent;
+            if (i >= 0 || --n > 0) continue;
+            t = slash < path.Length ? g.transform.Find(path.Substring(slash + 1)) : g.transform;
+            return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+        }
+        return null;
     }
 
     public static void Register()

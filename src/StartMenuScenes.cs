@@ -24,13 +24,18 @@ public static partial class Start
         Engine.RegisterPrefab("Prefabs/UI/RewardsPanel", () =>
         {
             GameObject g = Tagged(Obj("RewardsPanel", null, typeof(RectTransform), typeof(RewardsPanelController)), "rewardPanel");
-            Labeled("btnContinue", g.transform, typeof(Button));
+            Labeled("btnContinue", g.transform, typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(g.GetComponent<RewardsPanelController>().onOkClicked);
             return g;
         });
         Engine.RegisterPrefab("NetManager", () => Tagged(Obj("NetManager", null, typeof(ServerProxyManager), typeof(NetWorkSend), typeof(RangerNetCallback), typeof(GlobalRPCCallBack)), "NetManager"));
 
         // row prefabs the panels' fields point at
-        RowPrefab(typeof(FlagImage), typeof(Image), typeof(Button));
+        Engine.RegisterPrefab("Menu/FlagImage", () =>
+        {
+            GameObject g = Obj("FlagImage", null, typeof(RectTransform), typeof(FlagImage), typeof(Image), typeof(Button));
+            g.GetComponent<Button>().onClick.AddPersistentListener(g.GetComponent<FlagImage>().ImageClick);
+            return g;
+        });
         RowPrefab(typeof(StorePanelItem));
         RowPrefab(typeof(Image), typeof(Animator), typeof(SigninPanelItem));
         Engine.RegisterPrefab("Menu/LuckPanelItem", () =>
@@ -71,7 +76,7 @@ public static partial class Start
         Obj("btnFlag", ui.transform, typeof(Image), typeof(Button));
         GameObject flags = Hidden("flagPanel", ui.transform, typeof(FlagPanel), typeof(UIPanelBase));
         flags.GetComponent<FlagPanel>().flagImagePrefabs = Row("FlagImage");
-        Labeled("btnClose", flags.transform, typeof(Button));
+        Labeled("btnClose", flags.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => flags.GetComponent<UIPanelBase>().Hide(false));
     }
 
     static void MainMenu()
@@ -85,13 +90,17 @@ public static partial class Start
         foreach (string n in new[] { "mainSetPanel", "verInvitePanel", "gemBuyPanel", "goldBuyPanel" }) Hidden(n, u, typeof(UIPanelBase));
         Hidden("rankPanel", u, typeof(RankPanel));
         Hidden("invitePanel", u, typeof(InvitePanel));
-        Hidden("defenseWindow", u, typeof(DefenseWindow));
+        DefenseWindow defense = Hidden("defenseWindow", u, typeof(DefenseWindow)).GetComponent<DefenseWindow>();
+        Btn("btnStart", defense.transform, defense.StartDefenseHandle);
+        Btn("btnAds", defense.transform, defense.PlayAdsClick);
         Hidden("moreButtonPanel", u, typeof(UIPanelBase), typeof(MoreButtonsPanelViewModel));
         Obj("previewPanel", u, typeof(MainTankPreview));
         // the request badges: the code hides the count's parent at 0
         Text badge = Obj("newFriendRequestCountText", Obj("friendBadge", u).transform, typeof(Text)).GetComponent<Text>();
         Hidden("signinPanel", u, typeof(UIPanelBase), typeof(SigninPanel)).GetComponent<SigninPanel>().singinPanelItemPrefab = Row("SigninPanelItem");
-        Hidden("achievmentPanel", u, typeof(AchievementPanelController)).GetComponent<AchievementPanelController>().itemPrefab = Row("AchievementPanelItem");
+        AchievementPanelController achievements = Hidden("achievmentPanel", u, typeof(AchievementPanelController)).GetComponent<AchievementPanelController>();
+        achievements.itemPrefab = Row("AchievementPanelItem");
+        Btn("btnAchievement", u, () => { achievements.Show(); achievements.LoadDataAndInit(); });
         Obj("contentPanel", u.Find("achievmentPanel"));
         Hidden("storePanel", u, typeof(UIPanelBase), typeof(StorePanel), typeof(Purchaser)).GetComponent<StorePanel>().storePanelItemPrefab = Row("StorePanelItem");
 

@@ -182,8 +182,9 @@ public class CombatRulesTests
         // inside the safe room nothing hurts
         me.transform.position = Object.FindObjectOfType<SafeRoom>().transform.position;
         Engine.RunFor(0.2f);
+        int life = me.Life;
         me.TakeDamage(100, null);
-        Assert.Equal(me.LifeBase, me.Life);
+        Assert.Equal(life, me.Life);
         me.transform.position = new Vector3(0, 0, 0);
         Engine.RunFor(0.2f);
         Assert.False(me.IsProtection);

@@ -231,16 +231,19 @@ public class MainMenuTests
     {
         Menu.GuestToMain(u => { u.TotalPlayCount = 3; u.TotalSuccessCount = 1; });
         AchievementPanelController a = M.achievmentPanel.GetComponent<AchievementPanelController>();
-        a.Show();
-        a.LoadDataAndInit();
-        Engine.Step();
+        World.Click(GameObject.Find("UI/btnAchievement").GetComponent<Button>());
+        Assert.True(a.gameObject.activeSelf);
         Assert.Equal("2/6", a.txtTotalProgress.text);
         AchievementPanelItem[] rows = a.contentPanel.GetComponentsInChildren<AchievementPanelItem>();
         AchievementPanelItem play = rows.First(r => r.txtTitle.text == "初上战场"), win = rows.First(r => r.txtTitle.text == "首战告捷");
         Assert.False(rows.First(r => r.txtTitle.text == "击杀达人").rewardButton.interactable);
         World.Click(play.rewardButton);
         Assert.Equal(550, U.Gold);
-        Assert.Equal(string.Format(GameData.getText("82"), 50), Menu.Find<RewardsPanelController>().titleText.text);
+        RewardsPanelController reward = Menu.Find<RewardsPanelController>();
+        Assert.Equal(string.Format(GameData.getText("82"), 50), reward.titleText.text);
+        World.Click(reward.btnContinue);
+        Engine.RunFor(0.5f);
+        Assert.False(reward.gameObject.activeSelf);
         win.onBtnAdsClicked();
         Menu.Ad();
         Assert.Equal(750, U.Gold);
@@ -330,6 +333,7 @@ public class MainMenuTests
         M.ShowDefenseWindow();
         Assert.Equal("0/5", w.txtPlayCount.text);
         Assert.False(w.btnStart.gameObject.activeSelf);
+        Assert.True(M.customRoomPanel.GetComponent<CustomRoom>().btnStart.gameObject.activeSelf);   // the window's own button
         Assert.True(w.btnAds.gameObject.activeSelf);
         w.PlayAdsClick();
         Menu.Ad();

@@ -1,14 +1,14 @@
+using System.Globalization;
 using System.Linq;
 using BelvoTix;
 using CnControls;
 using RangerNet;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 // Playing the matches as a new player does: from the menu's handler into the scene, steering with the
-// joystick axes and the fire panel, pressing the HUD and end-panel buttons.
+// joystick and the fire panel (input lines), pressing the HUD and end-panel buttons.
 public static class Play
 {
     // A guest profile as the login leaves it, then the scene the menu's button would load.
@@ -36,18 +36,18 @@ public static class Play
     public static ControllerBase Cb { get { return World.Find<ControllerBase>(); } }
     public static Tank Me { get { GameObject c = Cb.character; return c != null ? c.GetComponent<Tank>() : null; } }
 
-    // the fire panel: press, drag toward the yaw (degrees, 0 = +z) for the distance, release
+    // the fire panel through the start's input lines: press, drag toward the yaw (degrees, 0 = +z) for the distance, release
     public static void Fire(float yaw, float distance)
     {
-        EventTriggerListener l = GameObject.Find("UI/FirePanel").GetComponent<EventTriggerListener>();
         float a = (yaw - 60) * Mathf.Deg2Rad, len = (distance - 5) * 370f / (Me.AttackRange - 5);
-        var e = new PointerEventData(null) { position = Vector2.zero };
-        l.OnPointerDown(e);
-        e.position = new Vector2(Mathf.Sin(a), Mathf.Cos(a)) * len;
-        l.OnDrag(e);
+        string xy = XY(Mathf.Sin(a) * len, Mathf.Cos(a) * len);
+        global::Start.Deliver("UI/FirePanel OnPointerDown 0,0");
+        global::Start.Deliver("UI/FirePanel OnDrag " + xy);
         Engine.Step();
-        l.OnPointerUp(e);
+        global::Start.Deliver("UI/FirePanel OnPointerUp " + xy);
     }
+
+    static string XY(float x, float y) { return x.ToString(CultureInfo.InvariantCulture) + "," + y.ToString(CultureInfo.InvariantCulture); }
 
     public static void FireAt(Vector3 p)
     {
@@ -61,8 +61,9 @@ public static class Play
         Vector3 d = toward - Me.transform.position;
         d.y = 0;
         d = d.magnitude > 1 ? d.normalized : Vector3.zero;
-        CnInputManager.SetAxis("Horizontal", d.x);
-        CnInputManager.SetAxis("Vertical", d.z);
+        // the joystick through the start's input lines: a finger pressed and dragged from its centre
+        global::Start.Deliver("UI/sj OnPointerDown 0,0");
+        global::Start.Deliver("UI/sj OnDrag " + XY(d.x * 50, d.z * 50));
     }
 
     public static void Press(string path) { GameObject.Find(path).GetComponent<Button>().onClick.Invoke(); Engine.Step(); }
@@ -108,7 +109,11 @@ public class MatchTests
             Enemy enemy = Object.FindObjectOfType<Enemy>();
             Assert.NotNull(enemy);
             if (win) Assert.True(World.RunUntil(() => { if (enemy != null && Play.Me.CanFire()) Play.FireAt(enemy.transform.position); return enemy == null; }, 120));
-            else Play.Me.TakeDamage(Play.Me.Life, enemy);
+            else
+            {
+                Assert.True(World.RunUntil(() => Play.Me.Life < Play.Me.LifeBase, 120));   // the enemy's shells reach the tank
+                Play.Me.TakeDamage(Play.Me.Life, enemy);
+            }
             Assert.True(World.RunUntil(() => World.SceneName == "Main", 10));
             Assert.Equal(win ? 1 : 0, GameData.getData<UserData>().IsTraining);
         }
@@ -146,6 +151,7 @@ public class MatchTests
 
         Play.Press("gameEndUICanvas/gameEndPanel/btnKnow");
         Assert.Equal(6, World.Find<GameEndDataPanel>().contentPanel.transform.childCount);
+        Assert.True(World.Find<GameEndDataPanel>().contentPanel.activeInHierarchy);
         Play.Press("gameEndUICanvas/gameEndDataPanel/btnCancel");
         Assert.True(World.RunUntil(() => World.SceneName == "Main", 2));
     }
@@ -157,16 +163,18 @@ public class MatchTests
         TeamController tc = (TeamController)Play.Cb;
         Assert.Equal(Camp.Red, Play.Me.Camp);
         Engine.RunFor(3.5f);
-        bool captured = false;
+        bool captured = false, counted = false;
         while (tc.gameState != GameState.End && Time.time < 300)
         {
             ResourcePoint[] points = Object.FindObjectsOfType<ResourcePoint>();
             Tank me = Play.Me;
             ResourcePoint inside = points.FirstOrDefault(p => Vector3.Distance(p.transform.position, me.transform.position) < 4);
             if (inside != null && inside.camp == Camp.Red) captured = true;
+            counted |= tc.tuc.txtRedPointCount.text == points.Count(p => p.camp == Camp.Red).ToString() && tc.tuc.txtRedPointCount.text != "0";
             Play.Half(() => Play.Nearest(points.Where(p => p.camp != Camp.Red).Select(p => p.gameObject)) ?? points[1].transform.position);
         }
         Assert.True(captured);
+        Assert.True(counted);   // the HUD counts the camp's points
         Assert.Equal(3, Object.FindObjectsOfType<ResourcePoint>().Length);
         Engine.RunFor(1.5f);
         GameEndPanel gep = World.Find<GameEndPanel>();

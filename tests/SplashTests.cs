@@ -146,7 +146,7 @@ public class SplashTests
         FlagImage[] flags = UnityEngine.Object.FindObjectsOfType<FlagImage>();
         Assert.Equal(Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources/Graphics/Flags"), "*.png").Length, flags.Length);
         FlagImage flag = flags.First(f => f.flagImage.sprite.name == "Japan");
-        flag.ImageClick();
+        Start.Deliver("FlagImage(Clone)#" + (Array.IndexOf(flags, flag) + 1) + " OnPointerClick");
         Assert.Equal("Japan", PlayerPrefs.GetString(GlobalManager.playerImagePrefKey));
         Assert.Equal("Japan", Splash.btnFlag.GetComponent<Image>().sprite.name);
         Assert.False(Splash.flagPanel.activeSelf);
