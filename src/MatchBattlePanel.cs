@@ -77,6 +77,7 @@ public class MatchBattlePanel : UIPanelBase
             Hashtable hashtable = new Hashtable();
             hashtable.Add(GlobalManager.ROOM_CUSTOM_MODE, modeCategory);
             RangerNetwork.room.SetCustomProperties(hashtable);
+            GlobalManager.MatchBattleModeCategory = modeCategory;
         }
         SetRoomTitle();
     }

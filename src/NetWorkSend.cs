@@ -394,6 +394,8 @@ public class NetWorkSend : MonoBehaviour
         }
         callback.OnJoinCustomRoom();
         callback.OnJoinMatchCustomRoom();
+        if (room.CustomProperties.Count > 0)
+            callback.OnPropertiesChange(PropertiesChangedTarget.Room);
     }
 
     private void OnMsgPlayerJoined(BinaryReader br)

@@ -490,9 +490,9 @@ public class ServerProxyManager : MonoBehaviour
                 ms.Seek(8, System.IO.SeekOrigin.Begin);
                 bw.Write(mPingID);
                 
+                mPingRecord[mPingID] = now;
                 mUdpSocket.Send(sendBuffer, 0, 12, SocketFlags.None);
                 mPingSendTime = now;
-                mPingRecord[mPingID] = now;
             }
         }
     }

@@ -223,7 +223,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void EndOfMatch_SharesTheResultPicture()
+    public void EndOfMatch_SharesTheResultPictureAndPlaysAgain()
     {
         Play.Start("Melee", ModeCategory.Melee);
         Engine.RunFor(2);
@@ -236,5 +236,14 @@ public class MatchTests
         Assert.Equal((int)WXScene.WXSceneTimeline, com.belvotix.tankbattle2.MyPluginClass.LastScene);
         Assert.NotNull(com.belvotix.tankbattle2.MyPluginClass.LastImage);
         Assert.True(GameObject.Find("gameEndUICanvas/gameEndDataPanel").activeSelf);
+
+        // play again: the next offline match has its room, its clock moves, its Cancel leads back
+        Play.Press("gameEndUICanvas/gameEndDataPanel/btnAgain");
+        Assert.True(World.RunUntil(() => World.SceneName == "Loading", 3));
+        Assert.True(World.RunUntil(() => World.SceneName == "Melee", 5));
+        Engine.RunFor(3);
+        Assert.InRange(Play.Cb.timeCache, 2, 4);
+        World.Find<MeleeUIController>().CancelButtonClick();
+        Assert.True(World.RunUntil(() => World.SceneName == "Main", 3));
     }
 }

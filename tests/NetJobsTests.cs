@@ -31,6 +31,7 @@ public class NetJobsTests
         splash.inputField.text = name;
         splash.onSetNameOk();
         Assert.True(Wait(() => World.SceneName == "Training"));
+        Engine.Step();
         World.Find<TrainingUIController>().CancelButtonClick();
         Assert.True(Wait(() => World.SceneName == "Main" && RangerNetwork.Connected));
         return World.Find<MainUIController>();
@@ -157,7 +158,8 @@ public class NetJobsTests
     }
 
     // Job 18: a wrong id's error; create (the id shown), the other joins by it on the blue side and
-    // goes red; the host picks Team; the host leaves (the other becomes host), rejoins, the new host starts.
+    // goes red; the host picks Team; the host leaves (the other becomes host and picks Royale), rejoins
+    // and sees Royale, the new host starts.
     [Fact]
     public void CustomRoom_CreateJoinSidesModeLeaveAndStart()
     {
@@ -195,6 +197,7 @@ public class NetJobsTests
 
             room.CloseButtonClick();
             Assert.True(b.Saw("left, master " + b.Device));
+            b.Do("customRoomPanel SetCustomBateleMode Royale");
             main.CustomButtonClick();
             Engine.Step();
             select.JoinRoomButtonClick();
@@ -204,9 +207,10 @@ public class NetJobsTests
             Assert.True(Wait(() => RangerNetwork.room != null && RangerNetwork.room.PlayerCount == 2));
             Assert.Equal(b.Device, RangerNetwork.masterClientID);
             Assert.False(room.startButton.activeSelf);
+            Assert.True(Wait(() => room.toggleRoyale.isOn && !room.toggleTeam.isOn));   // the joiner's panel shows the room's mode
             b.Do("customRoomPanel StartBattle");
-            Assert.True(Wait(() => World.SceneName == "Team"));
-            Assert.True(b.Saw("relay: battle Team"));
+            Assert.True(Wait(() => World.SceneName == "Royale"));
+            Assert.True(b.Saw("relay: battle Royale"));
         }
     }
 
@@ -286,8 +290,8 @@ public class NetJobsTests
         ApiManager.ProcessFriendRequest(ApiManager.FriendRequestList().Data[0].ID, 1);
     }
 
-    // Job 19: the host's party lobby invites the friend, who accepts and joins; the host starts and
-    // both load the battle of the party's mode.
+    // Job 19: the host's party lobby (Team, then its pick Royale) invites the friend, who accepts and
+    // joins; the host starts and both load the battle of the party's mode.
     [Fact]
     public void MatchWithFriend_InviteAcceptStart()
     {
@@ -300,6 +304,8 @@ public class NetJobsTests
             MatchBattlePanel lobby = Shown<MatchBattlePanel>();
             Assert.True(Wait(() => lobby.startButton.activeSelf && !lobby.loadingPanel.activeSelf));
             Assert.Equal(Text("03"), lobby.txtTitle.text);
+            lobby.SetCustomBateleMode(ModeCategory.Royale);
+            Assert.Equal(Text("139"), lobby.txtTitle.text);
             lobby.ShowMatchFriendPanel();
             MatchFriendPanel friends = Shown<MatchFriendPanel>();
             CustomRoomUserPanel friend = null;
@@ -309,10 +315,10 @@ public class NetJobsTests
             b.Do("ConfirmPanel/OkButton OnPointerClick");
             Assert.True(Wait(() => lobby.content.transform.childCount == 2));
             GameServer.Relay.QueueWait = 0;
-            try { lobby.StartBattle(); Assert.True(Wait(() => World.SceneName == "Team")); }
+            try { lobby.StartBattle(); Assert.True(Wait(() => World.SceneName == "Royale")); }
             finally { GameServer.Relay.QueueWait = 5; }
-            Assert.Equal(ModeCategory.Team, GlobalManager.modeCategory);
-            Assert.True(b.Saw("relay: battle Team"));
+            Assert.Equal(ModeCategory.Royale, GlobalManager.modeCategory);
+            Assert.True(b.Saw("relay: battle Royale"));
             Assert.Equal(2, RangerNetwork.room.PlayerCount);
         }
     }

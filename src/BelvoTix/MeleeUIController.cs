@@ -238,7 +238,7 @@ namespace BelvoTix
 
         public void CancelButtonClick()
         {
-            RangerNetwork.player?.SetScore(0);
+            RangerNetwork.player.SetScore(0);
             sceneFader.FadeTo("Main");
         }
 

@@ -163,7 +163,7 @@ namespace BelvoTix
 
         public void CancelButtonClick()
         {
-            RangerNetwork.player?.SetScore(0);
+            RangerNetwork.player.SetScore(0);
             this.sceneFader.FadeTo("Main");
         }
 

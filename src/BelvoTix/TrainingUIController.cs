@@ -49,7 +49,7 @@ namespace BelvoTix
 
         public void CancelButtonClick()
         {
-            RangerNetwork.player?.SetScore(0);
+            RangerNetwork.player.SetScore(0);
             this.sceneFader.FadeTo("Main");
         }
 
