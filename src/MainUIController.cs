@@ -247,7 +247,7 @@ public class MainUIController : MonoBehaviourBase
                             moreButtonPanel.GetComponent<MoreButtonsPanelViewModel>().getGiftBagButton.gameObject.SetActive(false);
                             GlobalManager.AddGold(500);
                             GlobalManager.AddShareCount(200);
-                            Purchaser Purchaser = storePanel.GetComponent<Purchaser>();
+                            Purchaser Purchaser = GameObject.FindObjectOfType<Purchaser>();
                             Purchaser.MiGuBuySuccess("16");
                             TipsManager.Show("已领取!", null);
                             return;

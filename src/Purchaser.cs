@@ -3,9 +3,9 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Store side of purchases, on the store panel next to StorePanel: sets up the store rows (money
-/// products by charge point id, ad products) and grants a charge point's things once it is paid or
-/// its ad was watched.
+/// Store side of purchases, on the store panel next to StorePanel (which it sets up: money products
+/// by charge point id, ad products) and on an object of its own in Main, which the pay and ad answers
+/// find while the store is closed: grants a charge point's things once it is paid or its ad was watched.
 /// </summary>
 public class Purchaser : MonoBehaviour
 {

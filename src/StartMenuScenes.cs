@@ -81,7 +81,7 @@ public static partial class Start
 
     static void MainMenu()
     {
-        Cam();
+        Cam().AddComponent<CameraManager>();
         // the ad answers' target stays for the matches' end panels
         if (GameObject.Find("AdsMain") == null) Obj("AdsMain", null, typeof(AdsMain), typeof(KeepOnLoad));
         Obj("PaymentCallback", null, typeof(PaymentCallback));
@@ -103,6 +103,8 @@ public static partial class Start
         Btn("btnAchievement", u, () => { achievements.Show(); achievements.LoadDataAndInit(); });
         Obj("contentPanel", u.Find("achievmentPanel"));
         Hidden("storePanel", u, typeof(UIPanelBase), typeof(StorePanel), typeof(Purchaser)).GetComponent<StorePanel>().storePanelItemPrefab = Row("StorePanelItem");
+        // the purchases' own object, active while the store is closed (the pay and ad answers find it)
+        Obj("Purchaser", null, typeof(Purchaser));
 
         // tank factory: the skill panel's four rows (toggle, icon with level, level-up button)
         GameObject factory = Hidden("tankFactoryPanel", u, typeof(TankSelectPanelUIController));
@@ -170,9 +172,9 @@ public static partial class Start
     }
 
     // the camera UIPanelBase asks for (Camera.main)
-    static void Cam()
+    static GameObject Cam()
     {
-        Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+        return Tagged(Obj("Main Camera", null, typeof(Camera)), "MainCamera");
     }
 
     static GameObject Tagged(GameObject g, string tag)

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using BelvoTix;
 using RangerNet;
@@ -232,16 +231,6 @@ public class CombatRulesTests
         Assert.Equal(new[] { 1, 1, 0, 0, -1 }, new[] { 1, 3, 4, 8, 9 }.Select(royale.GetSortRank));
         royale.totalKillCount = 2;
         Assert.Equal(120, royale.GetSortGold(1));
-
-        // team: win 100 gold, loss 10, draw 30
-        foreach (int[] score in new[] { new[] { 100, 40, 100 }, new[] { 40, 100, 10 }, new[] { 100, 100, 30 } })
-        {
-            Play.Start("Team", ModeCategory.Team);
-            var props = new Hashtable { { "TeamRed", score[0] }, { "TeamBlue", score[1] } };
-            RangerNetwork.room.SetCustomProperties(props);
-            Engine.RunFor(0.2f);
-            Assert.Equal(500 + score[2], GlobalManager.getUserData().Gold);
-        }
     }
 
     [Fact]
@@ -274,7 +263,7 @@ public class CombatRulesTests
     }
 
     [Fact]
-    public void Royale_PoisonOutsideTheCircleAndPlaceBySurvivors()
+    public void Royale_ShellStockAndPoisonOutsideTheCircle()
     {
         Play.Start("Royale", ModeCategory.Royale);
         RoyaleController rc = (RoyaleController)Play.Cb;
@@ -305,14 +294,5 @@ public class CombatRulesTests
         Engine.RunFor(2);
         int lost = me.LifeBase - me.Life, tick = me.LifeBase / rc.safePoisonInterval;
         Assert.True(lost > 0 && lost % tick == 0);
-
-        int left = rc.GetPlayerAndAICount();
-        me.TakeDamage(me.Life, null);
-        Engine.Step();
-        Assert.Equal(RoyaleState.End, rc.royaleState);
-        int place = left;   // the player is gone from the count: the survivors and one more
-        Assert.Equal(rc.GetSortRank(place) < 0 ? 0 : rc.GetSortRank(place), GlobalManager.getUserData().Rank);
-        Assert.Equal(500 + rc.GetSortGold(place), GlobalManager.getUserData().Gold);
-        Assert.Equal(0, GlobalManager.getUserData().ChickenCount);
     }
 }

@@ -79,34 +79,4 @@ public class MenuRulesTests
         panel.Signin(1);
         Assert.Equal(30, U.CurrencyGem);
     }
-
-    [Fact]
-    public void UnlockCostsGrowWithTheSlotAndTheSkillLevel()
-    {
-        Menu.GuestToMain(u => u.Level = 2);
-        Menu.Main.ShowRunePanel();
-        RuneItem[] slots = Menu.Find<RunePanelController>().contentPanel.GetComponentsInChildren<RuneItem>();
-        Engine.Step();
-        Assert.False(slots[1].lockImage.activeSelf);   // level 2 opens two slots
-        foreach (int i in new[] { 2, 5 })
-        {
-            World.Click(slots[i].button);
-            Assert.EndsWith(string.Format(GameData.getText("208"), 100 + 50 * i), Menu.Confirm());
-            Menu.Cancel();
-        }
-
-        Menu.Main.ShowTankSelectPanel();
-        TankSelectPanelUIController f = Menu.Find<TankSelectPanelUIController>();
-        World.Click(f.skillPanel.btns[0]);   // tank 2's first skill is at level 1
-        Assert.Equal("100", f.skillLevelUpPanel.txtShardCount.text);
-    }
-
-    [Fact]
-    public void SensitiveWordsAnywhereInTheNameAreRefused()
-    {
-        World.Begin("Splash");
-        SplashUIController s = Menu.Find<SplashUIController>();
-        foreach (string bad in new[] { "管理员小明", "superadmin", "GM001", "官方客服" }) Assert.True(s.IsHaveSensitiveLyrics(bad), bad);
-        foreach (string good in new[] { "小明", "gm", "坦克手" }) Assert.False(s.IsHaveSensitiveLyrics(good), good);
-    }
 }

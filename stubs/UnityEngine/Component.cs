@@ -12,7 +12,6 @@ namespace UnityEngine
         public Transform transform { get { return go == null ? null : go.tr; } }
         public override string name { get { return go == null ? base.name : go.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
         internal virtual void OnAdded() { }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
@@ -53,31 +52,22 @@ namespace UnityEngine
     {
         public static void print(object message) { Debug.Log(message); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
             IEnumerator e = Engine.InvokeMethod(this, methodName, value) as IEnumerator;
-            return e == null ? null : Engine.StartRoutine(this, e, methodName);
+            return e == null ? null : Engine.StartRoutine(this, e);
         }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, r => r.root == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, r => r == routine); }
-        public void StopCoroutine(string methodName) { Engine.StopRoutines(this, r => r.method == methodName); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }
 
     public class YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitFor;
         internal float resumeAt;

@@ -326,7 +326,7 @@ namespace UnityEngine
             Guard(() =>
             {
                 object r = pick.Invoke(obj, args);
-                if (r is IEnumerator && obj is MonoBehaviour) StartRoutine((MonoBehaviour)obj, (IEnumerator)r, name);
+                if (r is IEnumerator && obj is MonoBehaviour) StartRoutine((MonoBehaviour)obj, (IEnumerator)r);
             });
             return true;
         }
@@ -358,9 +358,9 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e, string method)
+        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e)
         {
-            Coroutine co = new Coroutine { owner = mb, root = e, method = method };
+            Coroutine co = new Coroutine { owner = mb };
             if (e == null) { co.done = true; return co; }
             if (mb.go == null || !mb.go.activeInHierarchy)
             {
@@ -427,10 +427,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour mb, string method)
         {
             invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Exists(i => i.mb == (object)mb && (method == null || i.method == method));
         }
         static void RunInvokes()
         {

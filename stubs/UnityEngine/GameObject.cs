@@ -58,14 +58,11 @@ namespace UnityEngine
             if (was != now) Engine.ActiveChanged(this, now);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type t)
         {
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (t == typeof(RectTransform)) return Transform.MakeRect(this);
             if (t == typeof(Transform)) return tr;
             Component c = (Component)Activator.CreateInstance(t, true);

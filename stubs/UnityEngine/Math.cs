@@ -80,14 +80,6 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Vector4
-    {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public static Vector4 zero { get { return new Vector4(0, 0, 0, 0); } }
-    }
-
-    [Serializable]
     public struct Quaternion
     {
         public float x, y, z, w;
@@ -148,24 +140,6 @@ namespace UnityEngine
         {
             float a = Angle(from, to); return a == 0 ? to : Slerp(from, to, Math.Min(1f, maxDegrees / a));
         }
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // inverse of Euler (z, x, y order)
-                float sx = 2 * (w * x - y * z); sx = Mathf.Clamp(sx, -1, 1);
-                float ex = (float)Math.Asin(sx), ey, ez;
-                if (Math.Abs(sx) < 0.9999f)
-                {
-                    ey = (float)Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
-                    ez = (float)Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
-                }
-                else { ey = (float)Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z)); ez = 0; }
-                return new Vector3(Rep(ex * Mathf.Rad2Deg), Rep(ey * Mathf.Rad2Deg), Rep(ez * Mathf.Rad2Deg));
-            }
-            set { this = Euler(value); }
-        }
-        static float Rep(float a) { a %= 360; if (a < 0) a += 360; return a; }
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -238,7 +212,6 @@ namespace UnityEngine
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-        public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
         public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
         public override bool Equals(object o) { return o is Color && this == (Color)o; }

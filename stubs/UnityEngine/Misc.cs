@@ -26,10 +26,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-        public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
     }
 
     public static class Debug
@@ -51,7 +49,6 @@ namespace UnityEngine
         static string persistent = Path.Combine(exeDir, "PersistentData");
         public static string persistentDataPath { get { Directory.CreateDirectory(persistent); return persistent; } set { persistent = value; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string version { get; set; } = "1.0";
         public static void Quit() { Engine.QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
     }
@@ -111,7 +108,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool HasKey(string key) { lock (gate) return Prefs().ContainsKey(key); }
     }

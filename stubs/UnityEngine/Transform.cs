@@ -28,7 +28,6 @@ namespace UnityEngine
             get { return parentT == null ? lr : parentT.rotation * lr; }
             set { lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
@@ -48,9 +47,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-        public void Translate(Vector3 t) { Translate(t, Space.Self); }
-        public void Translate(Vector3 t, Space space) { position += space == Space.Self ? rotation * t : t; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
         public void Rotate(Vector3 euler, Space space)
         {

@@ -5,9 +5,9 @@ namespace com.belvotix.tankbattle2
 {
     public class MyPluginClass
     {
-        // What was shared last (for tests): scene 0 session, 1 timeline; the PNG and its thumbnail.
+        // What was shared last (for tests): scene 0 session, 1 timeline; the PNG.
         public static int LastScene;
-        public static byte[] LastImage, LastThumb;
+        public static byte[] LastImage;
 
         public static MyPluginClass GetInstance(string goName)
         {
@@ -18,7 +18,6 @@ namespace com.belvotix.tankbattle2
         {
             LastScene = scene;
             LastImage = image;
-            LastThumb = thumb;
             Debug.Log("MyPluginClass ShareImage " + scene + " " + image.Length + " bytes");
         }
     }

@@ -39,6 +39,5 @@ namespace UnityEngine.Audio
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
 
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
     }
 }

@@ -187,7 +187,6 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius) { return SphereCastAll(ray, radius, Mathf.Infinity, DefaultRaycastLayers); }
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance) { return SphereCastAll(ray, radius, maxDistance, DefaultRaycastLayers); }
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask)
         {

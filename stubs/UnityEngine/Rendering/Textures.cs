@@ -1,4 +1,4 @@
-// Stand-in for Unity's textures and sprites: pixel arrays in memory; PNG encoding is real, the screen is a blank black frame.
+// Stand-in for Unity's textures and sprites: pixel arrays in memory; PNG encoding and image loading are real, the screen is a blank black frame.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -84,6 +84,26 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+
+        // Unity's ImageConversion.LoadImage: the texture takes a PNG's or JPEG's size and pixels
+        public bool LoadImage(byte[] data)
+        {
+            try
+            {
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(new MemoryStream(data)))
+                {
+                    Alloc(bmp.Width, bmp.Height, Color.clear);
+                    for (int y = 0; y < h; y++)
+                        for (int x = 0; x < w; x++)
+                        {
+                            System.Drawing.Color c = bmp.GetPixel(x, h - 1 - y); // texture rows run bottom-up
+                            px[y * w + x] = new Color32(c.R, c.G, c.B, c.A);
+                        }
+                }
+                return true;
+            }
+            catch (ArgumentException) { return false; }
+        }
 
         public byte[] EncodeToPNG()
         {
