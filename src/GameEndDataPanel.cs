@@ -116,8 +116,6 @@ public class GameEndDataPanel : MonoBehaviourBase
 
     public void ButtonAgainClick()
     {
-        // the match's end left its room; an offline match gets its local room again
-        if (RangerNet.RangerNetwork.OffLine) RangerNet.RangerNetwork.OffLine = true;
         GlobalManager.loadScene("Loading");
         playSoundEffect("sound-ui-opera");
     }

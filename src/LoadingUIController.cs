@@ -19,6 +19,8 @@ public class LoadingUIController : MonoBehaviour
         if (elapsed >= loadTime)
         {
             enabled = false;
+            // an offline match gets its local room again (the last match's end left it, and "again" skips the menu)
+            if (RangerNet.RangerNetwork.OffLine) RangerNet.RangerNetwork.OffLine = true;
             SceneManager.LoadScene(GlobalManager.loadingSceneName);
         }
     }

@@ -26,8 +26,6 @@ public class RoyaleGameEndDataPanel : MonoBehaviourBase
 
     public void ButtonAgainClick()
     {
-        // the match's end left its room; an offline match gets its local room again
-        if (RangerNet.RangerNetwork.OffLine) RangerNet.RangerNetwork.OffLine = true;
         GlobalManager.loadScene("Loading");
         playSoundEffect("sound-ui-opera");
     }
