@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BelvoTix;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -70,13 +69,13 @@ public static partial class Start
         s.soundSprite = Resources.Load<GameObject>("Sound");
         s.musicSprite = Resources.Load<GameObject>("Music");
         s.bgmClip = Resources.Load<AudioClip>("Sounds/bgm-splash");
-        SetField(s, "m_AudioMixer", Resources.Load<AudioMixer>("AudioMixer"));
+        Set(s, "m_AudioMixer", Resources.Load<AudioMixer>("AudioMixer"));
         Labeled("toglePrivacy", ui.transform, typeof(Toggle), "Label");
         Labeled("btnPrivacy", ui.transform, typeof(Button));
         Obj("btnFlag", ui.transform, typeof(Image), typeof(Button));
         GameObject flags = Hidden("flagPanel", ui.transform, typeof(FlagPanel), typeof(UIPanelBase));
         flags.GetComponent<FlagPanel>().flagImagePrefabs = Row("FlagImage");
-        Labeled("btnClose", flags.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => flags.GetComponent<UIPanelBase>().Hide(false));
+        Btn("btnClose", flags.transform, () => flags.GetComponent<UIPanelBase>().Hide(false));
     }
 
     static void MainMenu()
@@ -200,11 +199,6 @@ public static partial class Start
     static GameObject Row(string name)
     {
         return Resources.Load<GameObject>("Menu/" + name);
-    }
-
-    static void SetField(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
     }
 }
 

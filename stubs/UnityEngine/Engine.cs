@@ -174,7 +174,7 @@ namespace UnityEngine
                 Behaviour b = c as Behaviour;
                 if (b == null || b.destroyed) continue;
                 if (now) Wake(b);
-                else { Sleep(b); if (b is MonoBehaviour) StopRoutines((MonoBehaviour)b, r => true); }
+                else { Sleep(b); if (b is MonoBehaviour) StopRoutines((MonoBehaviour)b); }
             }
             foreach (Transform ch in g.tr.children.ToArray())
                 if (ch.go.activeSelfFlag && !ch.go.destroyed) ActiveChanged(ch.go, now);
@@ -258,7 +258,7 @@ namespace UnityEngine
         static void Finish(Component c)
         {
             MonoBehaviour m = c as MonoBehaviour;
-            if (m != null) { StopRoutines(m, r => true); CancelInvokes(m, null); }
+            if (m != null) { StopRoutines(m); CancelInvokes(m); }
             c.OnDestroyInternal();
             c.destroyed = true;
         }
@@ -413,10 +413,10 @@ namespace UnityEngine
                 if (go) Advance(co);
             }
         }
-        internal static void StopRoutines(MonoBehaviour mb, Predicate<Coroutine> which)
+        internal static void StopRoutines(MonoBehaviour mb)
         {
             foreach (Coroutine co in routines.ToArray())
-                if (co.owner == (object)mb && which(co)) { co.done = true; routines.Remove(co); }
+                if (co.owner == (object)mb) { co.done = true; routines.Remove(co); }
         }
 
         // ---- Invoke ----
@@ -424,9 +424,9 @@ namespace UnityEngine
         {
             invokes.Add(new InvokeEntry { mb = mb, method = method, at = Time.time + time, rate = rate });
         }
-        internal static void CancelInvokes(MonoBehaviour mb, string method)
+        internal static void CancelInvokes(MonoBehaviour mb)
         {
-            invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method));
+            invokes.RemoveAll(i => i.mb == (object)mb);
         }
         static void RunInvokes()
         {
