@@ -100,11 +100,11 @@ public class AchievementPanelController : UIPanelBase
             }
             else
             {
-                if (aItem.isRewardReceived)
+                if (aItem.isRewardReceived && !bItem.isRewardReceived)
                 {
                     return 1;
                 }
-                else if (bItem.isRewardReceived)
+                else if (bItem.isRewardReceived && !aItem.isRewardReceived)
                 {
                     return -1;
                 }

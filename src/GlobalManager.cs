@@ -570,6 +570,7 @@ public class GlobalManager
         {
             userData.Decorations.Add(decorationID);
         }
+        saveUserData(userData);
     }
 
 

@@ -85,7 +85,7 @@ public class MainUIController : MonoBehaviourBase
     public Button lp;
     public Text lptm;
 
-    private bool isDone;
+    private volatile bool isDone;
     private bool createUserResult;
     private bool isPaused;
 
@@ -230,7 +230,7 @@ public class MainUIController : MonoBehaviourBase
         {
             // A first visit only stores a start date and grants nothing, so the first reward comes
             // a week later.
-            user.SegmentRewardDate = DateTime.Now.ToString("yyyyMMdd");
+            user.SegmentRewardDate = GlobalManager.serverDateStr;
             GlobalManager.saveUserData(user);
         }
     }
@@ -247,7 +247,7 @@ public class MainUIController : MonoBehaviourBase
                             moreButtonPanel.GetComponent<MoreButtonsPanelViewModel>().getGiftBagButton.gameObject.SetActive(false);
                             GlobalManager.AddGold(500);
                             GlobalManager.AddShareCount(200);
-                            Purchaser Purchaser = GameObject.FindObjectOfType<Purchaser>();
+                            Purchaser Purchaser = storePanel.GetComponent<Purchaser>();
                             Purchaser.MiGuBuySuccess("16");
                             TipsManager.Show("已领取!", null);
                             return;

@@ -8,13 +8,13 @@ using System.Linq;
 /// </summary>
 public class RGRandom
 {
-    readonly DateTime _baseDate = DateTime.Now;
+    readonly DateTime _baseDate = DateTime.Today;
 
     readonly IDictionary<long, IList<long>> _cache =
         new Dictionary<long, IList<long>>();
 
     /// <summary>
-    /// Days since this instance was made, followed by HHmmssfff. For example, day 0 at 13:05:07.123
+    /// Days since the day this instance was made, followed by HHmmssfff. For example, day 0 at 13:05:07.123
     /// gives 130507123 once parsed.
     /// </summary>
     public string NewId() {

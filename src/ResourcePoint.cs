@@ -107,7 +107,7 @@ public class ResourcePoint : RangerMonoBehaviour
                 foreach (var oc in occupiers)
                 {
                     oc.ProcessTime = Time.time;
-                    if(oc.Tank.tag == "Tank" && oc.Tank.Camp != camp)
+                    if(oc.Tank != null && oc.Tank.tag == "Tank" && oc.Tank.Camp != camp)
                     {
                         var opb = tuc.occupationProcessBar.GetComponent<OccupationProcessBar>();
                         opb.StartProcess(PROCESS_TIME, this);
@@ -162,7 +162,7 @@ public class ResourcePoint : RangerMonoBehaviour
             Tank tankModel = collider.gameObject.GetComponent<Tank>();
             // Only the owning client tracks its own tank, so occupiers and allInTanks hold local
             // tanks only.
-            if (tankModel.rangerView.isMine)
+            if (tankModel != null && tankModel.rangerView.isMine)
             {
                 if (tankModel != null && tankModel.Camp != camp)
                 {

@@ -15,6 +15,8 @@ public class RewardsPanelController: MonoBehaviourBase {
 	/// </summary>
 	private Action _onClosed;
 
+	private bool _closing;
+
 	#endregion
 
 	public Text titleText;
@@ -29,6 +31,11 @@ public class RewardsPanelController: MonoBehaviourBase {
 	}
 
 	public void onOkClicked() {
+		// A second tap during the close animation is ignored, so the callback fires once.
+		if (_closing) {
+			return;
+		}
+		_closing = true;
 		playSoundEffect ("sound-ui-opera");
 		// Shrinks the inner panel over 0.2s and only then hides the object and fires the callback,
 		// so the next queued pop-up cannot open mid-animation.
@@ -50,6 +57,7 @@ public class RewardsPanelController: MonoBehaviourBase {
 	public void Show(RewardContent content, Action onClosed = null) {
 		// Resets the scale left at zero by the close animation of the previous pop-up.
 		innerPanel.transform.localScale = Vector3.one;
+		_closing = false;
 
 		titleText.text = content.Title;
 		tipText.text = content.Tip;

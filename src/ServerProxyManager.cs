@@ -187,14 +187,15 @@ public class ServerProxyManager : MonoBehaviour
         mProxy.OnMessage -= OnMessage;
         mProxy.OnServerDisconnect -= RaiseOnDisconnect;
 
+        // The UDP-off notice goes out over TCP before the proxy closes.
+        DeactivateUdp();
+
         mProxy.Close();
         enabled = false;
         // Stops any running connect-state coroutines.
         Coroutines.Clear(gameObject, false);
 
         mStatus = Status.Disconnected;
-
-        DeactivateUdp();
 
         if (raiseEvent)
         {
@@ -242,7 +243,7 @@ public class ServerProxyManager : MonoBehaviour
         {
             OnMsgUdpSetup(br);
         }
-        else if (msgId < mMessageHandlers.Length && mMessageHandlers[msgId] != null && (!mMessageHandlers[msgId].Target.Equals(null)))
+        else if (msgId < mMessageHandlers.Length && mMessageHandlers[msgId] != null && (mMessageHandlers[msgId].Target == null || !mMessageHandlers[msgId].Target.Equals(null)))
         {
             mMessageHandlers[msgId](br);
         }
@@ -472,7 +473,8 @@ public class ServerProxyManager : MonoBehaviour
         bw.Write((ushort)MaxUdpScoutMessages);
         bw.Write((short)0);
 
-        while (mUdpSocket != null)
+        Socket socket;
+        while ((socket = mUdpSocket) != null)
         {
             var now = System.DateTime.Now.Ticks;
             if (now - mPingSendTime > mPingInterval)
@@ -491,7 +493,14 @@ public class ServerProxyManager : MonoBehaviour
                 bw.Write(mPingID);
                 
                 mPingRecord[mPingID] = now;
-                mUdpSocket.Send(sendBuffer, 0, 12, SocketFlags.None);
+                try
+                {
+                    socket.Send(sendBuffer, 0, 12, SocketFlags.None);
+                }
+                catch (System.ObjectDisposedException)
+                {
+                    // DeactivateUdp closed the socket; the loop then reads null and ends.
+                }
                 mPingSendTime = now;
             }
         }

@@ -295,7 +295,7 @@ public class SuppliesLuckPanel : MonoBehaviourBase
             }
         }
 
-        GO.GetComponent<RectTransform>().localPosition = new Vector3(startX + (w + w * suppliesData.GridSpacingRate) * j, startY - (h + w * suppliesData.GridSpacingRate) * i);
+        GO.GetComponent<RectTransform>().localPosition = new Vector3(startX + (w + w * suppliesData.GridSpacingRate) * j, startY - (h + h * suppliesData.GridSpacingRate) * i);
 
         GO.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, w);
 

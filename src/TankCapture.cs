@@ -46,6 +46,7 @@ public class TankCapture : MonoBehaviour {
 
         // 最后将这些纹理数据，成一个png图片文件
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         // Fixed name, so each capture overwrites the previous file.
         string filename = Application.persistentDataPath + "/Screenshot.png";
         System.IO.File.WriteAllBytes(filename, bytes);

@@ -41,7 +41,7 @@ public class TipsManager {
 	/// <summary>
 	/// The operations.
 	/// </summary>
-	private static Queue<string> operations;
+	private static Queue<KeyValuePair<string, Action>> operations;
 
 	/// <summary>
 	/// Determine whether this instance is active.
@@ -51,17 +51,16 @@ public class TipsManager {
 
 	public static void Show(string content, Action onClosed = null) {
 		if (operations == null) {
-			operations = new Queue<string>();
+			operations = new Queue<KeyValuePair<string, Action>>();
 		}
 
 		// Only the front of the queue is compared, so a repeat is skipped only when it matches
 		// that head entry.
-		if (operations.Count == 0 || operations.Peek () != content) {
-			operations.Enqueue (content);
+		if (operations.Count == 0 || operations.Peek ().Key != content) {
+			operations.Enqueue (new KeyValuePair<string, Action> (content, onClosed));
 		}
 
 		if (!isActive) {
-			// The onClosed argument is never passed on, so it is not called.
 			startQueue ();
 		}
 	}
@@ -70,12 +69,16 @@ public class TipsManager {
 	/// Startqueue.
 	/// </summary>
 	public static void startQueue() {
-		if (operations.Count > 0) {
+		// Without a tips object the queue waits for a later Show.
+		if (operations.Count > 0 && RewardPanelObj != null) {
 			isActive = true;
 
-			var content = operations.Dequeue ();
+			var operation = operations.Dequeue ();
 
-			RewardPanelObj.GetComponent<TipsController> ().Show(content, () => {
+			RewardPanelObj.GetComponent<TipsController> ().Show(operation.Key, () => {
+				if (operation.Value != null) {
+					operation.Value ();
+				}
 				isActive = false;
 				startQueue();
 			});

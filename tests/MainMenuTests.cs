@@ -241,12 +241,18 @@ public class MainMenuTests
         Assert.Equal(550, U.Gold);
         RewardsPanelController reward = Menu.Find<RewardsPanelController>();
         Assert.Equal(string.Format(GameData.getText("82"), 50), reward.titleText.text);
-        World.Click(reward.btnContinue);
-        Engine.RunFor(0.5f);
-        Assert.False(reward.gameObject.activeSelf);
         win.onBtnAdsClicked();
         Menu.Ad();
         Assert.Equal(750, U.Gold);
+        // a double tap on Continue closes only the first pop-up; the queued one stays until its own tap
+        World.Click(reward.btnContinue);
+        World.Click(reward.btnContinue);
+        Engine.RunFor(0.5f);
+        Assert.True(reward.gameObject.activeSelf);
+        Assert.Equal(string.Format(GameData.getText("82"), 200), reward.titleText.text);
+        World.Click(reward.btnContinue);
+        Engine.RunFor(0.5f);
+        Assert.False(reward.gameObject.activeSelf);
         Assert.Equal(new[] { 4, 5 }, U.RewardedAchievements);
         Assert.False(play.rewardButton.interactable);
     }
