@@ -222,6 +222,26 @@ public class MatchTests
         Assert.Equal(rc.GetSortGold(place).ToString(), dp.txtGetGold.text);
     }
 
+    // The engine's resume as a scene starts comes with no pause before it; a pause of over 4 s loses the match.
+    [Fact]
+    public void Resume_LeavesTheMatchOnlyAfterALongPause()
+    {
+        foreach (ModeCategory mode in new[] { ModeCategory.Melee, ModeCategory.Team, ModeCategory.Royale })
+        {
+            Play.Start(mode.ToString(), mode);
+            Engine.RunFor(5);
+            Engine.ApplicationPause(false);
+            Engine.Step();
+            Assert.NotNull(RangerNetwork.room);
+            Assert.Null(GameObject.Find("ConfirmPanel"));
+            Engine.ApplicationPause(true);
+            Engine.RunFor(5);
+            Engine.ApplicationPause(false);
+            Assert.Null(RangerNetwork.room);
+            Assert.Equal(GameData.getText("194"), NetJobsTests.Confirm());
+        }
+    }
+
     [Fact]
     public void EndOfMatch_SharesTheResultPictureAndPlaysAgain()
     {

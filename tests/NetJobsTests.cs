@@ -392,7 +392,15 @@ public class NetJobsTests
                         b.Do("UI/resetPanel/ResetButton OnPointerClick");
                         Assert.True(Wait(() => other.gameObject.activeSelf && other.Life == other.LifeBase && Vector3.Distance(fell, other.transform.position) > 1), "reset");
                     }
-                    if (mode == ModeCategory.Royale) break;
+                    if (mode == ModeCategory.Royale)
+                    {
+                        // the bombing at 40 s: only the host (the other) places the bomb zone
+                        RoyaleController rc = (RoyaleController)Play.Cb;
+                        Assert.False(RangerNetwork.IsMasterClient);
+                        Assert.True(Wait(() => { rc.timeCache = 40; return rc.royaleState == RoyaleState.BombStart; }));
+                        Assert.Null(GameObject.FindGameObjectWithTag("BombPlace"));
+                        break;
+                    }
                     GameObject.Find("UI").SendMessage("CancelButtonClick");
                     b.Do("UI CancelButtonClick");
                     Assert.True(Wait(() => World.SceneName == "Main"));

@@ -61,8 +61,8 @@ public class Ability
         Ability ability = new Ability();
         List<AbilityData> abilityDatas = GameData.getAllData<AbilityData>();
         AbilityData abilityData = abilityDatas.Where(a => a.AbilityCategoryID == categoryID && a.Level == level).First();
-        // ReleaseUnit is not set yet on the returned object; GetTankSkillLevel reads
-        // ReleaseUnit.ID, so the upgrade path needs it assigned before that read.
+        // ReleaseUnit is not set yet on the returned object, so the upgrade path finds no hero
+        // and keeps the row's base values.
         ability = Ability.getSingle(abilityData.ID);
 
         if (isUpgrade)
@@ -112,9 +112,9 @@ public class Ability
     //获得升级后的
     private void SetUpgradeParam(AbilityData abilityData)
     {
-        // Skill level 0 is returned when the hero or its level entry is missing, which makes the
-        // scaling factor below negative.
-        int tankSkillLevel = this.GetTankSkillLevel(abilityData.AbilityCategoryID);
+        // Skill level 0 is returned when the hero or its level entry is missing; it is counted as
+        // level 1, so the params keep their base values.
+        int tankSkillLevel = Math.Max(1, this.GetTankSkillLevel(abilityData.AbilityCategoryID));
         AbilityCategoryData abilityCategory = GameData.getSingleData<AbilityCategoryData>(abilityData.AbilityCategoryID);
         object[] abilityParams = new object[abilityData.Params.Length];
         for (int i = 0; i < abilityData.Params.Length; i++)
@@ -130,7 +130,7 @@ public class Ability
     {
         int tankSkillLevel = 0;
         UserData userData = GlobalManager.getUserData();
-        if (userData.Heros != null && userData.Heros.Count > 0)
+        if (this.ReleaseUnit != null && userData.Heros != null && userData.Heros.Count > 0)
         {
             UserHeroData userHero = userData.Heros.FirstOrDefault(a => a.ID == this.ReleaseUnit.ID);
 
@@ -499,8 +499,8 @@ namespace BelvoTix
             int randomRate = UnityEngine.Random.Range(0, 1000);
 
             // Random.Range(int, int) excludes 1000, so the roll is 0..999. Example: a rate of 0.2
-            // triggers on rolls up to 200, about 20.1% of the time.
-            if (rate * 1000 >= randomRate)
+            // triggers on rolls below 200, 20% of the time.
+            if (rate * 1000 > randomRate)
             {
                 DecelerateBuff buff = new DecelerateBuff();
                 buff.EndTime = Time.time + time;
@@ -526,7 +526,7 @@ namespace BelvoTix
 
             int randomRate = UnityEngine.Random.Range(0, 1000);
 
-            if (rate * 1000 >= randomRate)
+            if (rate * 1000 > randomRate)
             {
                 SwoonBuff buff = new SwoonBuff();
                 buff.EndTime = Time.time + time;

@@ -9,7 +9,7 @@ namespace BelvoTix
     {
         // Token: 0x17000039 RID: 57
         // (get) Token: 0x06000C52 RID: 3154 RVA: 0x00070E20 File Offset: 0x0006F020
-        public bool isAlive { get; protected set; }
+        public bool isAlive { get; protected set; } = true;
 
         // Token: 0x06000C54 RID: 3156 RVA: 0x0006189C File Offset: 0x0005FA9C
         private void Start()

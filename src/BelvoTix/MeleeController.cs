@@ -294,8 +294,7 @@ namespace BelvoTix
 
             GlobalManager.AddGold(gold);
             GlobalManager.AddShareCount(shard);
-            // topItem is used here without the null check made above.
-            if (topItem.Sort == 1)
+            if (sort == 1)
             {
                 GlobalManager.AddMvpCount();
                 GlobalManager.AddTotalPlay(true);
@@ -305,7 +304,7 @@ namespace BelvoTix
                 GlobalManager.AddTotalPlay();
             }
 
-            GlobalManager.AddKillCount(topItem.KillCount);
+            GlobalManager.AddKillCount(topItem != null ? topItem.KillCount : 0);
             GlobalManager.AddLevelExperience(experience);
             gameEndPanel.txtGoldCount.GetComponent<CountTo>().countTo(gold);
             gameEndPanel.txtExpCount.GetComponent<CountTo>().countTo(experience);

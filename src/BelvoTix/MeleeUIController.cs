@@ -357,7 +357,7 @@ namespace BelvoTix
             {
                 // A pause longer than 4 real seconds counts as a lost session: the player leaves
                 // the room and is offered a return to the main scene.
-                if (Time.realtimeSinceStartup - cacheTime > 4)
+                if (cacheTime > 0 && Time.realtimeSinceStartup - cacheTime > 4)
                 {
                     //切换网络
                     if (RangerNetwork.room != null)

@@ -9,7 +9,7 @@ namespace BelvoTix
     {
         // Token: 0x17000039 RID: 57
         // (get) Token: 0x060002BA RID: 698 RVA: 0x000307E0 File Offset: 0x0002E9E0
-        public bool isAlive { get; protected set; }
+        public bool isAlive { get; protected set; } = true;
 
         // Token: 0x060002BC RID: 700 RVA: 0x00030808 File Offset: 0x0002EA08
         private void Start()

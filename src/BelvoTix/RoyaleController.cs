@@ -311,13 +311,13 @@ namespace BelvoTix
                     {
                         TipsUtils.ShowTips(GameData.getText("162"));
 
-                        //第1波轰炸
-                        Vector2 v2 = UnityEngine.Random.insideUnitCircle * 135;
-                        bombPlaceCenterPoint = new Vector3(v2.x, 0, v2.y);
-                        RangerNetwork.InstantiateSceneObject(bombPlaceCirclePrefab.name, bombPlaceCenterPoint);
-
                         if (RangerNetwork.IsMasterClient)
                         {
+                            //第1波轰炸
+                            Vector2 v2 = UnityEngine.Random.insideUnitCircle * 135;
+                            bombPlaceCenterPoint = new Vector3(v2.x, 0, v2.y);
+                            RangerNetwork.InstantiateSceneObject(bombPlaceCirclePrefab.name, bombPlaceCenterPoint);
+
                             for (int i = 0; i < 50; i++)
                             {
                                 // The integer Range gives whole-second delays of 0 to 19, so the

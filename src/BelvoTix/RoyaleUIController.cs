@@ -270,7 +270,7 @@ namespace BelvoTix
             {
                 // A pause longer than 4 s drops the player from the match, and a dialog leads back
                 // to the main scene.
-                if (Time.realtimeSinceStartup - cacheTime > 4.0f)
+                if (cacheTime > 0 && Time.realtimeSinceStartup - cacheTime > 4.0f)
                 {
                     if (RangerNetwork.room != null)
                     {

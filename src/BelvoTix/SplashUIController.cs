@@ -63,7 +63,7 @@ namespace BelvoTix
         protected string m_SfxVolume = "SFXVolume";     // 获取SFX音量
         [SerializeField]
         protected string m_MasterVolume = "MasterVolume";
-        private bool isVersionDone = false;
+        private volatile bool isVersionDone = false;
 
         //--------------------进度加载条
         public GameObject loadingPanel = null;

@@ -455,11 +455,11 @@ namespace BelvoTix
                                 break;
                         }
                         // This personal MVP count uses the overall ranking, not the team one.
-                        if (myScore.Sort == 1)
+                        if (playerSort == 1)
                         {
                             GlobalManager.AddMvpCount();
                         }
-                        GlobalManager.AddKillCount(myScore.KillCount);
+                        GlobalManager.AddKillCount(myScore != null ? myScore.KillCount : 0);
                         GlobalManager.AddLevelExperience(exp);
                     }
                 }

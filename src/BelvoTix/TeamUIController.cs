@@ -221,7 +221,7 @@ namespace BelvoTix
                 }
                 cacheTime = Time.realtimeSinceStartup;
             }
-            else if (Time.realtimeSinceStartup - cacheTime > 4f)
+            else if (cacheTime > 0 && Time.realtimeSinceStartup - cacheTime > 4f)
             {
                 if (RangerNetwork.room != null)
                 {

@@ -71,6 +71,7 @@ namespace BelvoTix
                     this.tuc.ShowTips(GameData.getText("11"));
                     IsPKStart = false;
                     Invoke("GoToMenu", 3f); 
+                    return;
                 }
                 var enemy = GameObject.FindGameObjectWithTag("Enemy");
                 // With no object tagged Enemy left, the tutorial counts as complete and the flag

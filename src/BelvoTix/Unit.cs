@@ -453,6 +453,7 @@ namespace BelvoTix
                 {
                     buff.removeFrom(this);
                     Buffs.Remove(buff);
+                    i--;
                 }
                 else
                 {
