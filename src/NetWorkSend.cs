@@ -92,12 +92,11 @@ public class NetWorkSend : MonoBehaviour
         if (serializeTimer > 0 || !Connected())
             return;
         serializeTimer = serializeInterval;
-        foreach (RangerView root in RangerNetwork.player.views.ToArray())
+        foreach (RangerView view in RangerNetwork.player.views.ToArray())
         {
-            if (root == null || !root.gameObject.activeInHierarchy)
+            if (view == null || !view.gameObject.activeInHierarchy)
                 continue;
-            foreach (RangerView view in root.GetComponentsInChildren<RangerView>())
-                SendState(view);
+            SendState(view);
         }
     }
 

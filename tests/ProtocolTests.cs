@@ -128,6 +128,15 @@ public class ProtocolTests
             g.AddComponent<RangerView>(); g.AddComponent<RangerTransformView>().position = true; g.AddComponent<Probe>();
             return g;
         });
+        Engine.RegisterPrefab("NetTurret", () =>
+        {
+            var g = new GameObject("NetTurret");
+            g.AddComponent<RangerView>();
+            var turret = new GameObject("turret");
+            turret.transform.SetParent(g.transform);
+            turret.AddComponent<RangerView>(); turret.AddComponent<Probe>();
+            return g;
+        });
         GlobalManager.saveUserData(GameData.getResourcesData<UserData>());
         var log = new StringWriter();
         TextWriter console = Console.Out;
@@ -182,6 +191,22 @@ public class ProtocolTests
         b.Send(M.Destroy, w => { Put("pb", w); w.Write(1); });
         Assert.True(Until(() => owner.views.Count == 1));
         Assert.Equal(2, owner.views[0].GetComponent<Probe>().hits.Count);
+
+        // A child view has its own id and gets its RPCs; destroying the object drops both views.
+        b.Send(M.Instantiate, w => { Put("NetTurret", w); w.Write(0f); w.Write(0f); w.Write(0f); w.Write((short)ViewCategory.Player); });
+        b.Send(M.Rpc, w => { Put("pb", w); w.Write(4); Put("HitRPC", w); w.Write((short)CustomTarget.Othter); Peer.Put(w, Blob(new object[] { 7, Camp.Red })); });
+        Assert.True(Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<Probe>(), p => p.name == "turret" && p.hits.Count == 1)));
+        b.Send(M.Destroy, w => { Put("pb", w); w.Write(3); });
+        Assert.True(Until(() => owner.views.Count == 1));
+
+        // An own tank that turns in place sends its turn.
+        GameObject mine = RangerNetwork.Instantiate("NetProbe", Vector3.zero);
+        mine.GetComponent<RangerTransformView>().rotation = true;
+        Engine.Step();
+        mine.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Until(() => false, 300);
+        Assert.Equal("me", Str(b.Next(M.State)));
+        RangerNetwork.Destory(mine);
 
         // The master leaves: this client takes over and the leaver's objects go.
         b.Dispose();

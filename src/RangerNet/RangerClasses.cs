@@ -137,7 +137,7 @@ namespace RangerNet
 
                 if (rp != null)
                 {
-                    rp.views.Add(rv);
+                    rp.views.AddRange(views);
                     if (insEvent.ViewCategory == ViewCategory.Player)
                     {
                         rp.playerObject = go;
@@ -174,13 +174,16 @@ namespace RangerNet
         /// <param name="view"></param>
         public static void RangerDestroy(RangerView view)
         {
-            MonoBehaviour.print("Destory " + view.ID);
+            MonoBehaviour.print("Destory " + view?.ID);
             if (view != null)
             {
                 RangerPlayer rp = GetPlayer(view.UserID);
                 if (rp != null)
                 {
-                    rp.views.Remove(view);
+                    foreach (var child in view.GetComponentsInChildren<RangerView>(true))
+                    {
+                        rp.views.Remove(child);
+                    }
                 }
                 Destroy(view.gameObject);
             }

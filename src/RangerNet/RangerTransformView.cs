@@ -33,12 +33,17 @@ namespace RangerNet
         {
             playerPosition = transform.position;
             lastSendPosition = transform.position;
+            lastSendRotation = transform.rotation;
         }
 
         public override bool IsSendSerialize()
         {
             var distance = Vector3.Distance(lastSendPosition, transform.position);
-            if (distance > MIN_SERIALIZE_DISTANCE)
+            if (position && distance > MIN_SERIALIZE_DISTANCE)
+            {
+                return true;
+            }
+            if (rotation && transform.rotation != lastSendRotation)
             {
                 return true;
             }
@@ -95,6 +100,7 @@ namespace RangerNet
                 pack.Push(transform.rotation.y);
                 pack.Push(transform.rotation.z);
                 pack.Push(transform.rotation.w);
+                lastSendRotation = transform.rotation;
             }
         }
     }

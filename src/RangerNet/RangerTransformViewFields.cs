@@ -6,5 +6,6 @@ namespace RangerNet
     {
         private Vector3 playerPosition;
         private Vector3 lastSendPosition;
+        private Quaternion lastSendRotation;
     }
 }
