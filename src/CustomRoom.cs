@@ -106,19 +106,19 @@ public class CustomRoom : MonoBehaviourBase
 		playSoundEffect("sound-ui-opera");
 	}
 
-	private int GetUserCount(Camp Camp)
+	private int GetUserCount(Camp camp)
 	{
-		int num = 0;
-		if (Camp == Camp.Red)
+		int count = 0;
+		if (camp == Camp.Red)
 		{
-			num = redContent.transform.childCount;
+			count = redContent.transform.childCount;
 		}
-		if (Camp == Camp.Blue)
+		if (camp == Camp.Blue)
 		{
-			num = blueContent.transform.childCount;
+			count = blueContent.transform.childCount;
 		}
-		print(num);
-		return num;
+		print(count);
+		return count;
 	}
 
 	public void SetCamp(RangerPlayer player, Camp camp)
@@ -132,50 +132,48 @@ public class CustomRoom : MonoBehaviourBase
 		RemoveUserPanel(player.ID);
 		if (camp == Camp.Red)
 		{
-			GameObject obj = Object.Instantiate(customRoomUserPanelPrefab, redContent.transform);
-			CustomRoomUserPanel component = obj.GetComponent<CustomRoomUserPanel>();
-			component.userID = player.ID;
+			GameObject panelObject = Object.Instantiate(customRoomUserPanelPrefab, redContent.transform);
+			CustomRoomUserPanel userPanel = panelObject.GetComponent<CustomRoomUserPanel>();
+			userPanel.userID = player.ID;
 			string headUrl = player.GetHeadUrl();
 			if (!string.IsNullOrEmpty(headUrl))
 			{
-				AsyncImageDownload.Instance.SetAsyncImage(headUrl, component.image);
+				AsyncImageDownload.Instance.SetAsyncImage(headUrl, userPanel.image);
 			}
-			component.txtNickName.text = player.NickName;
+			userPanel.txtNickName.text = player.NickName;
 		}
 		else if (camp == Camp.Blue)
 		{
-			GameObject obj2 = Object.Instantiate(customRoomUserPanelPrefab, blueContent.transform);
-			CustomRoomUserPanel component2 = obj2.GetComponent<CustomRoomUserPanel>();
-			component2.userID = player.ID;
-			string headUrl2 = player.GetHeadUrl();
-			if (!string.IsNullOrEmpty(headUrl2))
+			GameObject panelObject = Object.Instantiate(customRoomUserPanelPrefab, blueContent.transform);
+			CustomRoomUserPanel userPanel = panelObject.GetComponent<CustomRoomUserPanel>();
+			userPanel.userID = player.ID;
+			string headUrl = player.GetHeadUrl();
+			if (!string.IsNullOrEmpty(headUrl))
 			{
-				AsyncImageDownload.Instance.SetAsyncImage(headUrl2, component2.image);
+				AsyncImageDownload.Instance.SetAsyncImage(headUrl, userPanel.image);
 			}
-			component2.txtNickName.text = player.NickName;
+			userPanel.txtNickName.text = player.NickName;
 		}
 	}
 
 	public void RemoveUserPanel(string userID)
 	{
-		foreach (Transform item in redContent.transform)
+		foreach (Transform child in redContent.transform)
 		{
-			Transform current = item;
-			CustomRoomUserPanel component = current.GetComponent<CustomRoomUserPanel>();
+			CustomRoomUserPanel userPanel = child.GetComponent<CustomRoomUserPanel>();
 			// Destroy is deferred to the end of the frame, so removing children while iterating
 			// them does not disturb the loop.
-			if (component.userID == userID)
+			if (userPanel.userID == userID)
 			{
-				Object.Destroy(current.gameObject);
+				Object.Destroy(child.gameObject);
 			}
 		}
-		foreach (Transform item2 in blueContent.transform)
+		foreach (Transform child in blueContent.transform)
 		{
-			Transform current2 = item2;
-			CustomRoomUserPanel component2 = current2.GetComponent<CustomRoomUserPanel>();
-			if (component2.userID == userID)
+			CustomRoomUserPanel userPanel = child.GetComponent<CustomRoomUserPanel>();
+			if (userPanel.userID == userID)
 			{
-				Object.Destroy(current2.gameObject);
+				Object.Destroy(child.gameObject);
 			}
 		}
 	}
@@ -229,7 +227,7 @@ public class CustomRoom : MonoBehaviourBase
 		if (RangerNetwork.room != null && RangerNetwork.IsMasterClient)
 		{
 			Hashtable hashtable = new Hashtable();
-			hashtable.Add("ROOM_CUSTOM_MODE", modeCategory);
+			hashtable.Add(GlobalManager.ROOM_CUSTOM_MODE, modeCategory);
 			RangerNetwork.room.SetCustomProperties(hashtable);
 			// Setting isOn fires the toggle listeners again, which re-enter here with the same
 			// mode.
@@ -240,9 +238,9 @@ public class CustomRoom : MonoBehaviourBase
 	/// <summary>
 	/// Side labels are shown only in Team mode.
 	/// </summary>
-	public void SetToggle(ModeCategory modeCagegory)
+	public void SetToggle(ModeCategory modeCategory)
 	{
-		if (modeCagegory == ModeCategory.Melee)
+		if (modeCategory == ModeCategory.Melee)
 		{
 			toggleMelee.isOn = true;
 			toggleTeam.isOn = false;
@@ -250,7 +248,7 @@ public class CustomRoom : MonoBehaviourBase
 			labBlue.gameObject.SetActive(value: false);
 			labRed.gameObject.SetActive(value: false);
 		}
-		if (modeCagegory == ModeCategory.Team)
+		if (modeCategory == ModeCategory.Team)
 		{
 			toggleTeam.isOn = true;
 			toggleMelee.isOn = false;
@@ -258,7 +256,7 @@ public class CustomRoom : MonoBehaviourBase
 			labBlue.gameObject.SetActive(value: true);
 			labRed.gameObject.SetActive(value: true);
 		}
-		if (modeCagegory == ModeCategory.Royale)
+		if (modeCategory == ModeCategory.Royale)
 		{
 			toggleRoyale.isOn = true;
 			toggleTeam.isOn = false;
@@ -274,46 +272,45 @@ public class CustomRoom : MonoBehaviourBase
 		{
 			return;
 		}
-		string text = string.Empty;
+		string headUrl = string.Empty;
 		Hashtable customProperties = player.CustomProperties;
-		if (customProperties != null && customProperties["PLAYER_CUSTOM_HEAD_IMAGE"] != null)
+		if (customProperties != null && customProperties[GlobalManager.PLAYER_CUSTOM_HEAD_IMAGE] != null)
 		{
-			text = (string)customProperties["PLAYER_CUSTOM_HEAD_IMAGE"];
+			headUrl = (string)customProperties[GlobalManager.PLAYER_CUSTOM_HEAD_IMAGE];
 		}
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(headUrl))
 		{
 			return;
 		}
-		Transform transform = null;
+		Transform content = null;
 		if (player.Camp == Camp.Red)
 		{
-			transform = redContent.transform;
+			content = redContent.transform;
 		}
 		else if (player.Camp == Camp.Blue)
 		{
-			transform = blueContent.transform;
+			content = blueContent.transform;
 		}
 		// Players with no side have no panel, so nothing is updated.
-		if (!(transform != null))
+		if (content == null)
 		{
 			return;
 		}
-		foreach (Transform item in transform)
+		foreach (Transform child in content)
 		{
-			Transform current = item;
-			CustomRoomUserPanel component = current.GetComponent<CustomRoomUserPanel>();
-			if (component.userID == player.ID)
+			CustomRoomUserPanel userPanel = child.GetComponent<CustomRoomUserPanel>();
+			if (userPanel.userID == player.ID)
 			{
 				// Skips a new download when the URL has not changed.
-				if (component.imageUrl == text)
+				if (userPanel.imageUrl == headUrl)
 				{
 					break;
 				}
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(headUrl))
 				{
-					AsyncImageDownload.Instance.SetAsyncImage(text, component.image);
+					AsyncImageDownload.Instance.SetAsyncImage(headUrl, userPanel.image);
 				}
-				component.imageUrl = text;
+				userPanel.imageUrl = headUrl;
 				break;
 			}
 		}
