@@ -80,13 +80,13 @@ public class RangerNetCallback : MonoBehaviour, IRunCallback
 		{
 			TipsUtils.ShowConifrmPanel(GameData.getText("169"), delegate
 			{
-				GameObject gameObject = GameObject.Find("UI");
-				if (gameObject != null)
+				GameObject ui = GameObject.Find("UI");
+				if (ui != null)
 				{
-					MainUIController component = gameObject.GetComponent<MainUIController>();
-					if (component != null)
+					MainUIController mainUI = ui.GetComponent<MainUIController>();
+					if (mainUI != null)
 					{
-						component.customRoomPanel.SetActive(false);
+						mainUI.customRoomPanel.SetActive(false);
 					}
 				}
 			}, delegate
@@ -171,10 +171,10 @@ public class RangerNetCallback : MonoBehaviour, IRunCallback
 			GameObject controller = GameObject.Find("Controller");
 			if (controller != null)
 			{
-				ControllerBase component = controller.GetComponent<ControllerBase>();
+				ControllerBase controllerBase = controller.GetComponent<ControllerBase>();
 				// Enemies are stored before spawn control is switched; keep this order.
-				component.AddAllEnemysToStore();
-				component.SwitchMasterSpawHandle();
+				controllerBase.AddAllEnemysToStore();
+				controllerBase.SwitchMasterSpawHandle();
 			}
 		}
 	}
@@ -269,12 +269,12 @@ public class RangerNetCallback : MonoBehaviour, IRunCallback
 	/// </summary>
 	public void OnReceiveMatchInvite(object[] param)
 	{
-		string text = (string)param[0];
-		int num = (int)param[1];
+		string friendName = (string)param[0];
+		int roomID = (int)param[1];
 		MainUIController mainUIController = UnityEngine.Object.FindObjectOfType<MainUIController>();
 		if (mainUIController != null && RangerNetwork.room == null)
 		{
-			mainUIController.ShowMatchCustomBattleConfirm(text, num);
+			mainUIController.ShowMatchCustomBattleConfirm(friendName, roomID);
 		}
 	}
 
@@ -301,14 +301,14 @@ public class RangerNetCallback : MonoBehaviour, IRunCallback
 		case ErrorCode.AlreadyInPlatoon:
 			TipsUtils.ShowConifrmPanel(GameData.getText("122"), delegate
 			{
-				GameObject gameObject = GameObject.Find("UI");
-				if (gameObject != null)
+				GameObject ui = GameObject.Find("UI");
+				if (ui != null)
 				{
-					MainUIController component = gameObject.GetComponent<MainUIController>();
-					if (component != null)
+					MainUIController mainUI = ui.GetComponent<MainUIController>();
+					if (mainUI != null)
 					{
-						component.customRoomPanel.SetActive(value: false);
-						component.matchBattlePanel.SetActive(value: false);
+						mainUI.customRoomPanel.SetActive(value: false);
+						mainUI.matchBattlePanel.SetActive(value: false);
 					}
 				}
 			}, delegate
@@ -318,14 +318,14 @@ public class RangerNetCallback : MonoBehaviour, IRunCallback
 		case ErrorCode.PlatoonFull:
 			TipsUtils.ShowConifrmPanel(GameData.getText("123"), delegate
 			{
-				GameObject gameObject2 = GameObject.Find("UI");
-				if (gameObject2 != null)
+				GameObject ui = GameObject.Find("UI");
+				if (ui != null)
 				{
-					MainUIController component2 = gameObject2.GetComponent<MainUIController>();
-					if (component2 != null)
+					MainUIController mainUI = ui.GetComponent<MainUIController>();
+					if (mainUI != null)
 					{
-						component2.customRoomPanel.SetActive(value: false);
-						component2.matchBattlePanel.SetActive(value: false);
+						mainUI.customRoomPanel.SetActive(value: false);
+						mainUI.matchBattlePanel.SetActive(value: false);
 					}
 				}
 			}, delegate
@@ -335,14 +335,14 @@ public class RangerNetCallback : MonoBehaviour, IRunCallback
 		case ErrorCode.PlatoonNotExist:
 			TipsUtils.ShowConifrmPanel(GameData.getText("124"), delegate
 			{
-				GameObject gameObject3 = GameObject.Find("UI");
-				if (gameObject3 != null)
+				GameObject ui = GameObject.Find("UI");
+				if (ui != null)
 				{
-					MainUIController component3 = gameObject3.GetComponent<MainUIController>();
-					if (component3 != null)
+					MainUIController mainUI = ui.GetComponent<MainUIController>();
+					if (mainUI != null)
 					{
-						component3.customRoomPanel.SetActive(value: false);
-						component3.matchBattlePanel.SetActive(value: false);
+						mainUI.customRoomPanel.SetActive(value: false);
+						mainUI.matchBattlePanel.SetActive(value: false);
 					}
 				}
 			}, delegate
@@ -361,15 +361,15 @@ public class RangerNetCallback : MonoBehaviour, IRunCallback
 				if (RangerNetwork.room != null)
 				{
 					Hashtable customProperties = RangerNetwork.room.CustomProperties;
-					if (customProperties != null && customProperties["ROOM_CUSTOM_MODE"] != null)
+					if (customProperties != null && customProperties[GlobalManager.ROOM_CUSTOM_MODE] != null)
 					{
 						// The property is stored as a boxed ModeCategory by
 						// CustomRoom.SetCustomBateleMode, so it is unboxed straight back.
-						ModeCategory modeCagegory = (ModeCategory)customProperties["ROOM_CUSTOM_MODE"];
+						ModeCategory modeCategory = (ModeCategory)customProperties[GlobalManager.ROOM_CUSTOM_MODE];
 						CustomRoom customRoom = UnityEngine.Object.FindObjectOfType<CustomRoom>();
 						if (customRoom != null)
 						{
-							customRoom.SetToggle(modeCagegory);
+							customRoom.SetToggle(modeCategory);
 						}
 					}
 				}
