@@ -72,8 +72,8 @@ public class GameEndDataPanel : MonoBehaviourBase
 
             // Integer result, clamped at 0. Example: Score 500, 5 kills, 2 deaths gives (500 - 200
             // + 160) / 10 = 46.
-            int txtValue = (sd.Score - sd.KillCount * 40 + sd.DeadCount * 80) / 10;
-            item.txtCube.text = (txtValue >= 0 ? txtValue : 0).ToString();
+            int cubeValue = (sd.Score - sd.KillCount * 40 + sd.DeadCount * 80) / 10;
+            item.txtCube.text = (cubeValue >= 0 ? cubeValue : 0).ToString();
 
             // Only places 1 to 3 get a medal sprite. Every other place hides the icon.
             if (sd.Sort == 1)

@@ -415,13 +415,13 @@ public class MainUIController : MonoBehaviourBase
                     // back with DateTime.Parse, so both depend on the same current culture.
                     DateTime oldTime = DateTime.Parse(user.AdsTime);
                     DateTime curTime = DateTime.Now;
-                    // Despite its name this is the elapsed time since the last gift; the remaining
-                    // wait is AD_INTERVAL_TIME minus it, e.g. 600 - 450 = 150 seconds.
-                    int remainSeconds = (int)(curTime - oldTime).TotalSeconds;
-                    if (remainSeconds < AD_INTERVAL_TIME)
+                    // Time since the last gift; the remaining wait is AD_INTERVAL_TIME minus it, e.g.
+                    // 600 - 450 = 150 seconds.
+                    int elapsedSeconds = (int)(curTime - oldTime).TotalSeconds;
+                    if (elapsedSeconds < AD_INTERVAL_TIME)
                     {
                         IsStartADTime = true;
-                        RemainingSecond = (AD_INTERVAL_TIME - remainSeconds);
+                        RemainingSecond = (AD_INTERVAL_TIME - elapsedSeconds);
                         // The gift button stays visible but disabled while the countdown runs.
                         lp.enabled = false;
                     }

@@ -143,16 +143,16 @@ public class ResourcePoint : RangerMonoBehaviour
     [RunRPC]
     public void OccupiedRPC(object[] param)
     {
-        Camp oldCamp = (Camp)param[0];
-        // Despite its name, oldCamp is the new owner passed by the capturing side.
-        camp = oldCamp;
+        // The new owner, passed by the capturing side.
+        Camp newCamp = (Camp)param[0];
+        camp = newCamp;
         // Starts the protection window, timed from timeCache.
         isProtection = true;
         SetMaterial(camp);
         OccupationProcessBar opb = tuc.occupationProcessBar.GetComponent<OccupationProcessBar>();
         opb.StopProcess(this);
-        ShowOccupiedInfo(oldCamp);
-        ChangeTextColor(oldCamp);
+        ShowOccupiedInfo(newCamp);
+        ChangeTextColor(newCamp);
     }
 
     void OnTriggerEnter(Collider collider)
@@ -168,8 +168,8 @@ public class ResourcePoint : RangerMonoBehaviour
                 {
                     // An occupier is added only once, so re-entering without exiting keeps the
                     // original hold start time.
-                    var tank = occupiers.FirstOrDefault(a => a.Tank == tankModel);
-                    if (tank == null)
+                    var occupier = occupiers.FirstOrDefault(a => a.Tank == tankModel);
+                    if (occupier == null)
                     {
                         occupiers.Add(new Occupier { Tank = tankModel, ProcessTime = Time.time});
                     }

@@ -95,7 +95,7 @@ public class SkillLevelUpPanel : MonoBehaviourBase
     /// </summary>
     private int GetTankSkillLevel()
     {
-        int currRoleLevel = 0;
+        int skillLevel = 0;
         UserData userData = GlobalManager.getUserData();
         if (userData.Heros != null && userData.Heros.Count > 0)
         {
@@ -108,12 +108,12 @@ public class SkillLevelUpPanel : MonoBehaviourBase
                     TankSkillLevel tankSkillLevel = levels.FirstOrDefault(a => a.AbilityCategoryID == currentAbilityCategoryID);
                     if (tankSkillLevel != null)
                     {
-                        currRoleLevel = tankSkillLevel.Level;
+                        skillLevel = tankSkillLevel.Level;
                     }
                 }
             }
         }
-        return currRoleLevel;
+        return skillLevel;
     }
 
     /// <summary>

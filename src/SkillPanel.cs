@@ -75,7 +75,7 @@ public class SkillPanel : MonoBehaviour
     /// </summary>
     public static int GetTankSkillLevel(int abilityCategoryID, int tankID)
     {
-        int currRoleLevel = 0;
+        int skillLevel = 0;
         UserData userData = GlobalManager.getUserData();
         if (userData.Heros != null && userData.Heros.Count > 0)
         {
@@ -88,12 +88,12 @@ public class SkillPanel : MonoBehaviour
                     TankSkillLevel tankSkillLevel = levels.FirstOrDefault(a => a.AbilityCategoryID == abilityCategoryID);
                     if (tankSkillLevel != null)
                     {
-                        currRoleLevel = tankSkillLevel.Level;
+                        skillLevel = tankSkillLevel.Level;
                     }
                 }
             }
         }
-        return currRoleLevel;
+        return skillLevel;
     }
 
     public void setSKillLevel()

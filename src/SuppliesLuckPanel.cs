@@ -190,7 +190,7 @@ public class SuppliesLuckPanel : MonoBehaviourBase
     {
         // Layout is sized against a fixed reference height of 1300. With ScreenHeightRate 0.5 and
         // GridSpacingRate 0.15, 4 rows plus 3 gaps give 4.45h = 650, so h is about 146.
-        int topOffset = 1300;
+        int referenceHeight = 1300;
 
         float prefabWidth = prefab.GetComponent<RectTransform>().sizeDelta.x;
 
@@ -198,7 +198,7 @@ public class SuppliesLuckPanel : MonoBehaviourBase
 
         float ratio = prefabWidth / prefabHeight;
 
-        float height = (topOffset * suppliesData.ScreenHeightRate) / (suppliesData.Row + suppliesData.Row * suppliesData.GridSpacingRate - suppliesData.GridSpacingRate);
+        float height = (referenceHeight * suppliesData.ScreenHeightRate) / (suppliesData.Row + suppliesData.Row * suppliesData.GridSpacingRate - suppliesData.GridSpacingRate);
 
         float width = ratio * height;
 

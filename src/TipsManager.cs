@@ -10,10 +10,10 @@ public class TipsManager {
 	private static GameObject tipsPanelObj;
 
 	/// <summary>
-	/// The reward panel object.
+	/// The tips panel object.
 	/// </summary>
-	/// <value>The reward panel object.</value>
-	public static GameObject RewardPanelObj {
+	/// <value>The tips panel object.</value>
+	public static GameObject TipsPanelObj {
 		get {
 			if (tipsPanelObj != null) {
 				return tipsPanelObj;
@@ -70,12 +70,12 @@ public class TipsManager {
 	/// </summary>
 	public static void startQueue() {
 		// Without a tips object the queue waits for a later Show.
-		if (operations.Count > 0 && RewardPanelObj != null) {
+		if (operations.Count > 0 && TipsPanelObj != null) {
 			isActive = true;
 
 			var operation = operations.Dequeue ();
 
-			RewardPanelObj.GetComponent<TipsController> ().Show(operation.Key, () => {
+			TipsPanelObj.GetComponent<TipsController> ().Show(operation.Key, () => {
 				if (operation.Value != null) {
 					operation.Value ();
 				}
