@@ -35,7 +35,7 @@ public class AchievementPanelController : UIPanelBase
         UserData user = GlobalManager.getUserData();
 
         List<AchievementData> achievementPanelList = GameData.getAllData<AchievementData>();
-        int Palted = 0;
+        int clearedCount = 0;
         List<GameObject> AchievementItemPrefabList = new List<GameObject>();
 
         foreach (AchievementData data in achievementPanelList)
@@ -61,7 +61,7 @@ public class AchievementPanelController : UIPanelBase
 
             if (progress.IsCleared)
             {
-                Palted++;
+                clearedCount++;
             }
 
             AchievementItemPrefabList.Add(itemPrefabClone);
@@ -122,9 +122,9 @@ public class AchievementPanelController : UIPanelBase
             go.transform.SetParent(contentPanel.transform, false);
         }
 
-        // Palted counts rows whose progress reached the condition, e.g. 7 cleared of 20 shows
+        // clearedCount counts rows whose progress reached the condition, e.g. 7 cleared of 20 shows
         // "7/20".
-        txtTotalProgress.text = string.Format("{0}/{1}", Palted, achievementPanelList.Count);
+        txtTotalProgress.text = string.Format("{0}/{1}", clearedCount, achievementPanelList.Count);
     }
 
     

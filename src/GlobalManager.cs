@@ -236,10 +236,10 @@ public class GlobalManager
         UI = GameObject.Find("UI");
         if (UI != null)
         {
-            MainUIController sg = UI.GetComponent<MainUIController>();
-            if (sg != null)
+            MainUIController mainUI = UI.GetComponent<MainUIController>();
+            if (mainUI != null)
             {
-                sg.txtGem.text = userData.CurrencyGem.ToString();
+                mainUI.txtGem.text = userData.CurrencyGem.ToString();
             }
         }
     }
@@ -252,10 +252,10 @@ public class GlobalManager
         UI = GameObject.Find("UI");
         if (UI != null)
         {
-            MainUIController sg = UI.GetComponent<MainUIController>();
-            if (sg != null)
+            MainUIController mainUI = UI.GetComponent<MainUIController>();
+            if (mainUI != null)
             {
-                sg.txtGold.text = userData.Gold.ToString();
+                mainUI.txtGold.text = userData.Gold.ToString();
             }
         }
     }
@@ -282,10 +282,10 @@ public class GlobalManager
         UI = GameObject.Find("UI");
         if (UI != null)
         {
-            MainUIController sg = UI.GetComponent<MainUIController>();
-            if (sg != null)
+            MainUIController mainUI = UI.GetComponent<MainUIController>();
+            if (mainUI != null)
             {
-                sg.txtShard.text = userData.ShardCount.ToString();
+                mainUI.txtShard.text = userData.ShardCount.ToString();
             }
         }
     }
@@ -317,10 +317,10 @@ public class GlobalManager
         UI = GameObject.Find("UI");
         if (UI != null)
         {
-            MainUIController sg = UI.GetComponent<MainUIController>();
-            if (sg != null)
+            MainUIController mainUI = UI.GetComponent<MainUIController>();
+            if (mainUI != null)
             {
-                sg.InitUserInfo();
+                mainUI.InitUserInfo();
             }
         }
     }
@@ -515,10 +515,10 @@ public class GlobalManager
         UI = GameObject.Find("UI");
         if (UI != null)
         {
-            MainUIController sg = UI.GetComponent<MainUIController>();
-            if (sg != null)
+            MainUIController mainUI = UI.GetComponent<MainUIController>();
+            if (mainUI != null)
             {
-                sg.imageVip.gameObject.SetActive(true);
+                mainUI.imageVip.gameObject.SetActive(true);
             }
         }
     }

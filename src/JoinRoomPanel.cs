@@ -31,16 +31,16 @@ public class JoinRoomPanel : MonoBehaviourBase
 
 	public void JoinButtonClick()
 	{
-		string text = inputRoomID.text;
-		if (string.IsNullOrEmpty(text))
+		string roomText = inputRoomID.text;
+		if (string.IsNullOrEmpty(roomText))
 		{
 			return;
 		}
-		int result = 0;
+		int roomID = 0;
 		// Non-numeric, zero or negative input gives no result above 0, so nothing happens except
 		// the click sound.
-		int.TryParse(text, out result);
-		if (result > 0)
+		int.TryParse(roomText, out roomID);
+		if (roomID > 0)
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
@@ -57,7 +57,7 @@ public class JoinRoomPanel : MonoBehaviourBase
 				muc.ShowCustomRoomPanel();
 				// The room number is stored before Connect because OnConnect sends it as the join
 				// request.
-				GlobalManager.roomID = result;
+				GlobalManager.roomID = roomID;
 				RangerNetwork.Connect();
 			}
 		}

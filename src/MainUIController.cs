@@ -247,8 +247,8 @@ public class MainUIController : MonoBehaviourBase
                             moreButtonPanel.GetComponent<MoreButtonsPanelViewModel>().getGiftBagButton.gameObject.SetActive(false);
                             GlobalManager.AddGold(500);
                             GlobalManager.AddShareCount(200);
-                            Purchaser Purchaser = storePanel.GetComponent<Purchaser>();
-                            Purchaser.MiGuBuySuccess("16");
+                            Purchaser purchaser = storePanel.GetComponent<Purchaser>();
+                            purchaser.MiGuBuySuccess("16");
                             TipsManager.Show("已领取!", null);
                             return;
                         },
@@ -958,5 +958,5 @@ public class MainUIController : MonoBehaviourBase
     /// <summary>
     /// Signature of UpdateUser, used to call it through BeginInvoke.
     /// </summary>
-    public delegate void AsyncEventHandler(string a, string b, string c);
+    public delegate void AsyncEventHandler(string deviceID, string name, string imageName);
 }

@@ -103,14 +103,14 @@ public class SkillPanel : MonoBehaviour
     public void updateText()
     {
         TitleText.text = _data[index].Title;
-        int cagegoryID = _data[index].CategoryID;
+        int categoryID = _data[index].CategoryID;
         string text = string.Empty;
         int x = 1;
         // Desc entries only decide how many levels are listed. The text itself comes from Ability,
         // with levels counted from 1.
         foreach (var item in _data[index].Desc)
         {
-            Ability ability = Ability.getSingle(cagegoryID, x);
+            Ability ability = Ability.getSingle(categoryID, x);
             text += string.Format("<b><color=green>[Lv{0}]</color></b> {1} \r\n\r\n", x, ability.Description);
             x++;
         }

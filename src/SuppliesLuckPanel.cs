@@ -338,7 +338,7 @@ public class SuppliesLuckPanel : MonoBehaviourBase
                     rotateInterval = DEFAULT_ROTATE_INTERVAL;
                 }
 
-                Few(rotateNumber);
+                MoveHighlight(rotateNumber);
 
                 // Stopping happens only after lap 4, on the cell index GetThing returned.
                 if (rotateNumber == selectThingIndex && startRotateCount > 4)
@@ -371,16 +371,16 @@ public class SuppliesLuckPanel : MonoBehaviourBase
         getPanel.SetActive(true);
     }
 
-    private void Few(int s)
+    private void MoveHighlight(int cell)
     {
         // Cell 0's predecessor is the last cell, so the trail wraps across the end of the ring.
-        if (s == 0)
+        if (cell == 0)
         {
             Discoloration(imageList[length - 1], imageList[0]);
         }
         else
         {
-            Discoloration(imageList[s - 1], imageList[s]);
+            Discoloration(imageList[cell - 1], imageList[cell]);
         }
     }
 
