@@ -56,7 +56,7 @@ public class GameEndDataPanel : MonoBehaviourBase
 
         foreach (var sd in sortPlayers)
         {
-            var sp = (GameObject)GameObject.Instantiate(gameEndDataPanelItemPerfab, contentPanel.transform);
+            var sp = GameObject.Instantiate(gameEndDataPanelItemPerfab, contentPanel.transform);
             // The instantiated row is parented directly, so its scale is reset to 1.
             sp.transform.localScale = new Vector2(1, 1);
 
@@ -176,7 +176,7 @@ public class GameEndDataPanel : MonoBehaviourBase
         float incY = ((1.0f / source.height) * ((float)source.height / targetHeight));
         for (int px = 0; px < rpixels.Length; px++)
         {
-            rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth), incY * ((float)Mathf.Floor(px / targetWidth)));
+            rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth), incY * Mathf.Floor(px / targetWidth));
         }
         result.SetPixels(rpixels, 0);
         result.Apply();

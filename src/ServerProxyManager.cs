@@ -136,7 +136,7 @@ public class ServerProxyManager : MonoBehaviour
 
     public void Send(NetPacket pack , bool forceUdp = false)
     {
-        int packetSize = (int)pack.Finish();
+        int packetSize = pack.Finish();
 
         // forceUdp requires mUdpSocket to be set. Ticks and scouts are only sent after the socket
         // exists.
