@@ -21,9 +21,9 @@ public class SafePlace : MonoBehaviour
         LR.SetVertexCount(n + 1);
         for (int i = 0; i < (n + 1); i++)
         {
-            // 0.017453292 converts degrees to radians; with n = 36 each step is 10 degrees.
-            float x = Mathf.Sin((360.0f * i / n) * 0.017453292f) * r;
-            float y = Mathf.Cos((360.0f * i / n) * 0.017453292f) * r;
+            // With n = 36 each step is 10 degrees.
+            float x = Mathf.Sin((360.0f * i / n) * Mathf.Deg2Rad) * r;
+            float y = Mathf.Cos((360.0f * i / n) * Mathf.Deg2Rad) * r;
             // Drawn at height 0.1 so the line sits just above the ground.
             LR.SetPosition(i, new Vector3(transform.position.x + x, 0.1f, transform.position.z + y));
         }
