@@ -202,10 +202,10 @@ public class MainUIController : MonoBehaviourBase
             // format throws here.
             DateTime timeNow = DateTime.ParseExact(GlobalManager.serverDateStr, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
             DateTime oldTime = DateTime.ParseExact(user.SegmentRewardDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
-            TimeSpan ts2 = timeNow.Subtract(oldTime);
+            TimeSpan elapsed = timeNow.Subtract(oldTime);
             // The reward is due once at least 7 whole days have passed since the last claim, e.g.
             // 20240101 to 20240108 gives 7 days.
-            if (ts2.Days >= 7)
+            if (elapsed.Days >= 7)
             {
                 var addGold = GetSegmentRewardByRank();
                 string messageText = string.Format("段位[{0}]奖励，金币{1}个！", GlobalManager.GetRankTitle(user.Rank), addGold);
@@ -304,10 +304,10 @@ public class MainUIController : MonoBehaviourBase
         {
             DateTime timeNow = DateTime.ParseExact(GlobalManager.serverDateStr, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
             DateTime oldTime = DateTime.ParseExact(lastTime, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
-            TimeSpan ts2 = timeNow.Subtract(oldTime);
+            TimeSpan elapsed = timeNow.Subtract(oldTime);
             // Triggers after 14 or more days between the previous LastPlayTime and the server
             // date; an empty LastPlayTime skips the check.
-            if (ts2.Days >= 14)
+            if (elapsed.Days >= 14)
             {
                 string messageText = "由于长时间没有登陆，段位下降！";
                 TipsUtils.ShowConifrmPanel(messageText,
@@ -539,10 +539,10 @@ public class MainUIController : MonoBehaviourBase
         if (String.IsNullOrEmpty(user.DeviceID))
         {
             string deviceID = SystemInfo.deviceUniqueIdentifier;
-            AsyncEventHandler hh = new AsyncEventHandler(UpdateUser);
+            AsyncEventHandler updateUserHandler = new AsyncEventHandler(UpdateUser);
             // BeginInvoke runs UpdateUser off the main thread, so it must not touch Unity objects;
             // results are handed back through isDone and createUserResult.
-            hh.BeginInvoke(deviceID, playerName, imageName, null, null);
+            updateUserHandler.BeginInvoke(deviceID, playerName, imageName, null, null);
             loadingPanel.SetActive(true);
         }
         else

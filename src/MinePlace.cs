@@ -38,8 +38,8 @@ public class MinePlace : RangerMonoBehaviour
         {
             // Uniform inside a radius-8 circle on the XZ plane, with Y kept at the placer's
             // height. A sample of (3, -4) gives an offset of (3, 0, -4).
-            Vector2 ary = UnityEngine.Random.insideUnitCircle * SPAW_RANGE;
-            Vector3 spawPos = this.transform.position + new Vector3(ary.x, 0, ary.y);
+            Vector2 offset = UnityEngine.Random.insideUnitCircle * SPAW_RANGE;
+            Vector3 spawPos = this.transform.position + new Vector3(offset.x, 0, offset.y);
             // No damage or parentObj is assigned here.
             RangerNetwork.InstantiateSceneObject(minePrefab.name, spawPos);
         }

@@ -273,16 +273,16 @@ public class RunePanelController : MonoBehaviourBase
 
     bool IsUnlock(int index)
     {
-        var datas = GlobalManager.getUserData();
+        var userData = GlobalManager.getUserData();
         // A slot whose index is below the player level is unlocked: level 3 unlocks slots 0, 1 and
         // 2.
-        if (datas.Level > index)
+        if (userData.Level > index)
         {
             return true;
         }
 
         // Slots bought with gold are kept in BeforeRunes.
-        if (datas.BeforeRunes != null && datas.BeforeRunes.FirstOrDefault(a => a == index) != default(int))
+        if (userData.BeforeRunes != null && userData.BeforeRunes.FirstOrDefault(a => a == index) != default(int))
         {
             return true;
         }

@@ -406,14 +406,14 @@ public class ServerProxyManager : MonoBehaviour
                         if (size == 6)
                         {
                             ms.Seek(2, System.IO.SeekOrigin.Begin);
-                            var usrMsg = br.ReadUInt16();
-                            if (usrMsg == MaxUdpScoutMessages)
+                            var msgId = br.ReadUInt16();
+                            if (msgId == MaxUdpScoutMessages)
                             {
-                                var usrMsg2 = br.ReadInt16();
-                                if (usrMsg2 >= 0 && usrMsg2 < KeptPingRecord)
+                                var pingSlot = br.ReadInt16();
+                                if (pingSlot >= 0 && pingSlot < KeptPingRecord)
                                 {
                                     // Round-trip time in DateTime ticks of 100 ns.
-                                    mPingRTT[usrMsg2] = System.DateTime.Now.Ticks - mPingRecord[usrMsg2];
+                                    mPingRTT[pingSlot] = System.DateTime.Now.Ticks - mPingRecord[pingSlot];
                                 }
                             }
                         }
