@@ -97,8 +97,8 @@ namespace RangerNet
                 return;
             }
 
-            Hashtable customProps = propertiesToSet.StripToStringKeys() as Hashtable;
-            Hashtable customPropsToCheck = expectedValues.StripToStringKeys() as Hashtable;
+            Hashtable customProps = propertiesToSet.StripToStringKeys();
+            Hashtable customPropsToCheck = expectedValues.StripToStringKeys();
 
             bool checkForProblems = customPropsToCheck != null && customPropsToCheck.Count > 0;
             if (!checkForProblems)
@@ -124,7 +124,7 @@ namespace RangerNet
                 return;
             }
 
-            var customProps = propertiesToSet.StripToStringKeys() as Hashtable;
+            var customProps = propertiesToSet.StripToStringKeys();
             this.CustomProperties.Merge(customProps);
             this.CustomProperties.StripKeysWithNullValues();
         }

@@ -51,8 +51,8 @@ namespace RangerNet
                 return;
             }
 
-            var customProps = propertiesToSet.StripToStringKeys() as Hashtable;
-            var customPropsToCheck = expectedValues.StripToStringKeys() as Hashtable;
+            var customProps = propertiesToSet.StripToStringKeys();
+            var customPropsToCheck = expectedValues.StripToStringKeys();
 
             bool checkForProblems = customPropsToCheck != null && customPropsToCheck.Count > 0;
             if (!checkForProblems)
@@ -78,7 +78,7 @@ namespace RangerNet
             {
                 return;
             }
-            var customProps = propertiesToSet.StripToStringKeys() as Hashtable;
+            var customProps = propertiesToSet.StripToStringKeys();
             CustomProperties.Merge(customProps);
             CustomProperties.StripKeysWithNullValues();
 
