@@ -17,8 +17,7 @@ namespace RangerNet
 
         public static RangerView Get(Component com)
         {
-            RangerView view = com.GetComponent<RangerView>();
-            return view;
+            return com.GetComponent<RangerView>();
         }
 
         // 当前项目是否属于发送者
