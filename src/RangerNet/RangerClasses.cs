@@ -121,8 +121,8 @@ namespace RangerNet
         {
             MonoBehaviour.print("Instantiate " + insEvent.ViewCategory.ToString() + " object");
 
-            UnityEngine.Object obj = Resources.Load(insEvent.ObjectName);
-            GameObject go = UnityEngine.Object.Instantiate(obj, insEvent.Position, Quaternion.identity) as GameObject;
+            UnityEngine.Object prefab = Resources.Load(insEvent.ObjectName);
+            GameObject go = UnityEngine.Object.Instantiate(prefab, insEvent.Position, Quaternion.identity) as GameObject;
             RangerView rv = go.GetComponent<RangerView>();
             if (rv != null)
             {
