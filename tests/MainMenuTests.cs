@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 8-16: the main menu and its panels, reached by a guest login as a new player would.
+// The main menu and its panels, reached by a guest login as a new player would.
 public class MainMenuTests
 {
     static MainUIController M { get { return Menu.Main; } }

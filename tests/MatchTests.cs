@@ -93,7 +93,7 @@ public static class Play
     }
 }
 
-// Jobs 21-25.
+// The matches: Training, Melee, Team and Royale played through, a long pause leaving the match, the end panels' share and again.
 public class MatchTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using BelvoTix;
 using UnityEngine;
 using Xunit;
 
-// The rules the menu jobs rest on.
+// The rules the menu rests on: rune bonus, experience, ladder rank, sign-in.
 public class MenuRulesTests
 {
     static UserData U { get { return GlobalManager.getUserData(); } }

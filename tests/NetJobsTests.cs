@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 17-20 and 27 between two clients: this test's world (a new WeChat user) and a second program
+// Online play between two clients: this test's world (a new WeChat user) and a second program
 // started as the README says (its own device id and save folder) and fed input lines.
 public class NetJobsTests
 {
@@ -134,7 +134,7 @@ public class NetJobsTests
         }
     }
 
-    // Job 27: the transport connects (NetWorkSend's own start registers the user), reconnects when
+    // The transport connects (NetWorkSend's own start registers the user), reconnects when
     // the app comes back, and opens the UDP channel whose pings are echoed.
     [Fact]
     public void Transport_RegistersReconnectsAndPingsOverUdp()
@@ -157,7 +157,7 @@ public class NetJobsTests
         }
     }
 
-    // Job 18: a wrong id's error; create (the id shown), the other joins by it on the blue side and
+    // Custom rooms: a wrong id's error; create (the id shown), the other joins by it on the blue side and
     // goes red; the host picks Team; the host leaves (the other becomes host and picks Royale), rejoins
     // and sees Royale, the new host starts.
     [Fact]
@@ -216,7 +216,7 @@ public class NetJobsTests
 
     static T Shown<T>() where T : Component { T t = null; Assert.True(Wait(() => (t = World.Find<T>()) != null, 5000), typeof(T).Name); Engine.Step(); return t; }
 
-    // Job 17: the other finds this user and asks; the live notice fills the badge; refused, asked
+    // Friends: the other finds this user and asks; the live notice fills the badge; refused, asked
     // again, accepted; both friends online in the list; gold given both ways, one gift taken here;
     // the other gone shows offline.
     [Fact]
@@ -277,7 +277,7 @@ public class NetJobsTests
         }
     }
 
-    // The other asks, this user accepts (the friends job's path).
+    // The other asks, this user accepts (the friends test's path).
     static void MakeFriends(Other b, string me)
     {
         b.Do("UI ShowFriendPanel");
@@ -290,7 +290,7 @@ public class NetJobsTests
         ApiManager.ProcessFriendRequest(ApiManager.FriendRequestList().Data[0].ID, 1);
     }
 
-    // Job 19: the host's party lobby (Team, then its pick Royale) invites the friend, who accepts and
+    // A match with a friend: the host's party lobby (Team, then its pick Royale) invites the friend, who accepts and
     // joins; the host starts and both load the battle of the party's mode.
     [Fact]
     public void MatchWithFriend_InviteAcceptStart()
@@ -339,7 +339,7 @@ public class NetJobsTests
         return p != null && p.playerObject != null ? p.playerObject.GetComponent<Tank>() : null;
     }
 
-    // Job 20: both queue from their party lobbies (the lobby's mode button for Royale), load the
+    // Queued matches: both queue from their party lobbies (the lobby's mode button for Royale), load the
     // battle together and see each other's tank; in Melee this one steers and fires at the other's
     // tank until it falls; the other respawns, and its reset comes back here.
     [Fact]

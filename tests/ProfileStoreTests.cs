@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 7: the profile store.
+// The profile store: the encrypted save, the data tables and texts, an old save backfilled.
 public class ProfileStoreTests
 {
     [Fact]

@@ -13,7 +13,7 @@ public enum M : ushort { Registration = 3, Queue = 4, LeaveQueue = 5, CreateRoom
     LeaveRoom = 11, SwitchMaster = 12, RoomToBattle = 13, CampChange = 14, Properties = 15, Instantiate = 16, Destroy = 17, Rpc = 18,
     GlobalRpc = 19, State = 20, Friend = 21 }
 
-// The relay protocol the online jobs rest on, between a raw peer and the game's own NetWorkSend on
+// The relay protocol online play rests on, between a raw peer and the game's own NetWorkSend on
 // loopback: [u16 size][u16 id] then the fields, little-endian; text is u16 length + UTF-16.
 public class ProtocolTests
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1-6: start, guest login, chat-app login and naming, binding, logout, the flag.
+// The start: version check, guest login, chat-app login and naming, binding, logout, the flag.
 public class SplashTests
 {
     static SplashUIController Splash { get { return Menu.Find<SplashUIController>(); } }
