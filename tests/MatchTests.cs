@@ -238,7 +238,7 @@ public class MatchTests
             Engine.RunFor(5);
             Engine.ApplicationPause(false);
             Assert.Null(RangerNetwork.room);
-            Assert.Equal(GameData.getText("194"), NetJobsTests.Confirm());
+            Assert.Equal(GameData.getText("194"), OnlineTests.Confirm());
         }
     }
 

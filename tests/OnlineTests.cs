@@ -12,7 +12,7 @@ using Xunit;
 
 // Online play between two clients: this test's world (a new WeChat user) and a second program
 // started as the README says (its own device id and save folder) and fed input lines.
-public class NetJobsTests
+public class OnlineTests
 {
     // Steps this world in real time until done (the other side runs at its own pace).
     public static bool Wait(Func<bool> done, int ms = 15000) { return World.Wait(done, ms); }
