@@ -179,7 +179,7 @@ public class MatchTests
         Engine.RunFor(1.5f);
         GameEndPanel gep = World.Find<GameEndPanel>();
         Assert.NotNull(gep);
-        TeamGameEndDataPanel data = (TeamGameEndDataPanel)tc.tuc.gameEndDataPanel.GetComponent<TeamGameEndDataPanel>();
+        TeamGameEndDataPanel data = tc.tuc.gameEndDataPanel.GetComponent<TeamGameEndDataPanel>();
         int red = int.Parse(data.txtRedScore.text), blue = int.Parse(data.txtBlueScore.text);
         Assert.True(red >= 100 || blue >= 100);
         int gold = red > blue ? 100 : red < blue ? 10 : 30;
