@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    // stand-in only: the host's handle on the engine (see CONTRACTS.md)
+    // stand-in only: the host's handle on the engine (see ../shared/DESIGN.md, "The engine stand-in")
     public static class Engine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
