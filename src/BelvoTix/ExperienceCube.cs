@@ -22,8 +22,8 @@ namespace BelvoTix
                 // Once a handle target is set, the cube homes in at 20 units per second and counts
                 // as collected within 1 unit.
                 base.transform.position = Vector3.MoveTowards(base.transform.position, this.handle.target.transform.position, 20f * Time.deltaTime);
-                float num = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
-                if (num < 1f)
+                float distance = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
+                if (distance < 1f)
                 {
                     Tank tank = this.handle.target.gameObject.GetComponent<Tank>();
                     // Scales by the tank's ExperienceSpeed and truncates toward zero. For example,

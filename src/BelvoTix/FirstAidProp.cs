@@ -24,21 +24,21 @@ namespace BelvoTix
             if (this.handle != null && this.handle.target != null)
             {
                 base.transform.position = Vector3.MoveTowards(base.transform.position, this.handle.target.transform.position, 20f * Time.deltaTime);
-                float num = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
-                if (num < 1f)
+                float distance = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
+                if (distance < 1f)
                 {
-                    Tank component = this.handle.target.GetComponent<Tank>();
+                    Tank tank = this.handle.target.GetComponent<Tank>();
                     // Only the client that owns the collecting tank adds the item and destroys the
                     // prop.
-                    if (component != null && component.rangerView != null && component.rangerView.isMine)
+                    if (tank != null && tank.rangerView != null && tank.rangerView.isMine)
                     {
                         // Added under this prop's ID, one unit per pickup.
-                        component.AddRoyaleProp(this.ID, ONE_ADD);
-                        component.GetComponent<TankFX>().ShowFX(FX.ItemPick);
+                        tank.AddRoyaleProp(this.ID, ONE_ADD);
+                        tank.GetComponent<TankFX>().ShowFX(FX.ItemPick);
                         RangerNet.RangerNetwork.Destory(base.gameObject);
-                        if (component != null && this.cb != null && component.gameObject == this.cb.character)
+                        if (tank != null && this.cb != null && tank.gameObject == this.cb.character)
                         {
-                            component.playPropCollectSound();
+                            tank.playPropCollectSound();
                         }
                     }
                 }

@@ -23,18 +23,18 @@ namespace BelvoTix
             {
                 // Homes in at 20 units per second and is collected within 1 unit of the target.
                 base.transform.position = Vector3.MoveTowards(base.transform.position, this.handle.target.transform.position, 20f * Time.deltaTime);
-                float num = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
-                if (num < 1f)
+                float distance = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
+                if (distance < 1f)
                 {
-                    Tank component = this.handle.target.GetComponent<Tank>();
+                    Tank tank = this.handle.target.GetComponent<Tank>();
                     // Only the client that owns the collecting tank heals and destroys the prop.
-                    if (component != null && component.rangerView != null && component.rangerView.isMine)
+                    if (tank != null && tank.rangerView != null && tank.rangerView.isMine)
                     {
-                        component.AddLife(this.value);
+                        tank.AddLife(this.value);
                         RangerNet.RangerNetwork.Destory(base.gameObject);
-                        if (component != null && this.cb != null && component.gameObject == this.cb.character)
+                        if (tank != null && this.cb != null && tank.gameObject == this.cb.character)
                         {
-                            component.playPropCollectSound();
+                            tank.playPropCollectSound();
                         }
                     }
                 }

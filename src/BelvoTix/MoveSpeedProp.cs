@@ -31,13 +31,13 @@ namespace BelvoTix
 			if (this.handle != null && this.handle.target != null)
 			{
 				base.transform.position = Vector3.MoveTowards(base.transform.position, this.handle.target.transform.position, 20f * Time.deltaTime);
-				float num = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
-				if (num < 1f)
+				float distance = Vector3.Distance(base.transform.position, this.handle.target.transform.position);
+				if (distance < 1f)
 				{
-					Tank component = this.handle.target.GetComponent<Tank>();
+					Tank tank = this.handle.target.GetComponent<Tank>();
 					// Only the client that owns the collecting tank applies the buff and destroys
 					// the prop.
-					if (component != null && component.rangerView != null && component.rangerView.isMine)
+					if (tank != null && tank.rangerView != null && tank.rangerView.isMine)
 					{
 						AddMoveSpeedBuff addMoveSpeedBuff = new AddMoveSpeedBuff();
 						// Measured from pickup. Collected at t = 30 with keepTime 10, the buff
@@ -46,11 +46,11 @@ namespace BelvoTix
 						addMoveSpeedBuff.ExecuteCategory = ExecuteCategory.单次;
 						addMoveSpeedBuff.value = this.value;
 						addMoveSpeedBuff.PropID = this.ID;
-						component.addBuff(addMoveSpeedBuff);
+						tank.addBuff(addMoveSpeedBuff);
 						RangerNet.RangerNetwork.Destory(base.gameObject);
-						if (component != null && this.cb != null && component.gameObject == this.cb.character)
+						if (tank != null && this.cb != null && tank.gameObject == this.cb.character)
 						{
-							component.playPropCollectSound();
+							tank.playPropCollectSound();
 						}
 						// The tip shows only for "Tank"-tagged collectors and uses PropData entry
 						// 3.
