@@ -112,13 +112,13 @@ namespace BelvoTix
             {
                 if (!(hitCollider.gameObject == ignoreObject))
                 {
-                    Vector3 vector = hitCollider.transform.position - explosionPosition;
-                    float num = vector.magnitude;
+                    Vector3 positionToExplosion = hitCollider.transform.position - explosionPosition;
+                    float explosionDistance = positionToExplosion.magnitude;
                     // Falloff is linear. With range 10, a collider 2 units away gets 0.8 of
                     // damage.
-                    float num2 = Mathf.Clamp01((this.explosionRange - num) / this.explosionRange);
-                    float damageValue = num2 * (float)this.damage;
-                    Tank componentInParent = hitCollider.GetComponentInParent<Tank>();
+                    float falloff = Mathf.Clamp01((this.explosionRange - explosionDistance) / this.explosionRange);
+                    float damageValue = falloff * this.damage;
+                    Tank tank = hitCollider.GetComponentInParent<Tank>();
                     Unit attacker = null;
                     if (this.parentObj != null)
                     {
@@ -126,16 +126,16 @@ namespace BelvoTix
                     }
                     // Only the owner deals damage, so each tank is hit once per collider rather
                     // than once per client.
-                    if (componentInParent != null && rangerView != null && rangerView.isMine)
+                    if (tank != null && rangerView != null && rangerView.isMine)
                     {
-                        componentInParent.TakeDamage((int)damageValue, attacker);
+                        tank.TakeDamage((int)damageValue, attacker);
                     }
-                    PhysicsAffected componentInParent2 = hitCollider.GetComponentInParent<PhysicsAffected>();
+                    PhysicsAffected physicsAffected = hitCollider.GetComponentInParent<PhysicsAffected>();
                     // Applied on every client that holds the bomb, only to an enabled
                     // PhysicsAffected strictly inside the range.
-                    if (componentInParent2 != null && componentInParent2.enabled && num < this.explosionRange)
+                    if (physicsAffected != null && physicsAffected.enabled && explosionDistance < this.explosionRange)
                     {
-                        componentInParent2.ApplyForce(this.physicsForce, explosionPosition, this.explosionRange);
+                        physicsAffected.ApplyForce(this.physicsForce, explosionPosition, this.explosionRange);
                     }
                 }
             }

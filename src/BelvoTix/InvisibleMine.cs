@@ -145,11 +145,11 @@ namespace BelvoTix
                 // Skipped only when the collider's own GameObject is the layer, meaning parentObj.
                 if (!(hitCollider.gameObject == ignoreObject))
                 {
-                    Vector3 vector = hitCollider.transform.position - explosionPosition;
-                    float num = vector.magnitude;
-                    float num2 = Mathf.Clamp01((this.explosionRange - num) / this.explosionRange);
-                    float damageValue = num2 * (float)this.damage;
-                    Tank componentInParent = hitCollider.GetComponentInParent<Tank>();
+                    Vector3 positionToExplosion = hitCollider.transform.position - explosionPosition;
+                    float explosionDistance = positionToExplosion.magnitude;
+                    float falloff = Mathf.Clamp01((this.explosionRange - explosionDistance) / this.explosionRange);
+                    float damageValue = falloff * this.damage;
+                    Tank tank = hitCollider.GetComponentInParent<Tank>();
                     Unit attacker = null;
                     // The attacker is the Unit on parentObj. It is null when the mine has no
                     // parent.
@@ -157,17 +157,17 @@ namespace BelvoTix
                     {
                         attacker = this.parentObj.GetComponent<Unit>();
                     }
-                    if (componentInParent != null)
+                    if (tank != null)
                     {
                         // The cast truncates, so 59.9 becomes 59.
-                        componentInParent.TakeDamage((int)damageValue, attacker);
+                        tank.TakeDamage((int)damageValue, attacker);
                     }
-                    PhysicsAffected componentInParent2 = hitCollider.GetComponentInParent<PhysicsAffected>();
+                    PhysicsAffected physicsAffected = hitCollider.GetComponentInParent<PhysicsAffected>();
                     // Knockback needs an enabled PhysicsAffected that lies strictly inside the
                     // range.
-                    if (componentInParent2 != null && componentInParent2.enabled && num < this.explosionRange)
+                    if (physicsAffected != null && physicsAffected.enabled && explosionDistance < this.explosionRange)
                     {
-                        componentInParent2.ApplyForce(this.physicsForce, explosionPosition, this.explosionRange);
+                        physicsAffected.ApplyForce(this.physicsForce, explosionPosition, this.explosionRange);
                     }
                 }
             }

@@ -135,26 +135,26 @@ namespace BelvoTix
             {
                 if (!(hitCollider.gameObject == ignoreObject))
                 {
-                    Vector3 vector = hitCollider.transform.position - explosionPosition;
-                    float num = vector.magnitude;
-                    float num2 = Mathf.Clamp01((this.explosionRange - num) / this.explosionRange);
-                    float damageValue = num2 * (float)damage;
-                    Tank componentInParent = hitCollider.GetComponentInParent<Tank>();
+                    Vector3 positionToExplosion = hitCollider.transform.position - explosionPosition;
+                    float explosionDistance = positionToExplosion.magnitude;
+                    float falloff = Mathf.Clamp01((this.explosionRange - explosionDistance) / this.explosionRange);
+                    float damageValue = falloff * damage;
+                    Tank tank = hitCollider.GetComponentInParent<Tank>();
                     Unit attacker = null;
                     if (this.parentObj != null)
                     {
                         attacker = this.parentObj.GetComponent<Unit>();
                     }
-                    if (componentInParent != null)
+                    if (tank != null)
                     {
                         // The cast truncates toward zero.
-                        componentInParent.TakeDamage((int)damageValue, attacker);
+                        tank.TakeDamage((int)damageValue, attacker);
                     }
-                    PhysicsAffected componentInParent2 = hitCollider.GetComponentInParent<PhysicsAffected>();
+                    PhysicsAffected physicsAffected = hitCollider.GetComponentInParent<PhysicsAffected>();
                     // Knockback needs an enabled PhysicsAffected strictly inside the range.
-                    if (componentInParent2 != null && componentInParent2.enabled && num < this.explosionRange)
+                    if (physicsAffected != null && physicsAffected.enabled && explosionDistance < this.explosionRange)
                     {
-                        componentInParent2.ApplyForce(this.physicsForce, explosionPosition, this.explosionRange);
+                        physicsAffected.ApplyForce(this.physicsForce, explosionPosition, this.explosionRange);
                     }
                 }
             }
