@@ -327,8 +327,8 @@ namespace BelvoTix
         /// </summary>
         private void SpawSceneTurret()
         {
-            GameObject gameObject = GameObject.FindGameObjectWithTag("TurretNPC");
-            if (gameObject == null)
+            GameObject turret = GameObject.FindGameObjectWithTag("TurretNPC");
+            if (turret == null)
             {
                 // Random.Range with ints excludes the max, so any index 0 to Count - 1 can be
                 // chosen; an empty list throws.

@@ -74,13 +74,13 @@ namespace BelvoTix
                             turrent.transform.forward = tv;
                         }
                         //x，z向量 抖动值
-                        float num = UnityEngine.Random.Range(0, 1.5f);
-                        if (num > 1)//抖动最大是1
+                        float charge = UnityEngine.Random.Range(0, 1.5f);
+                        if (charge > 1)//抖动最大是1
                         {
-                            num = 1;
+                            charge = 1;
                         }
 
-                        Fire(tankDis, num);
+                        Fire(tankDis, charge);
                     }
                 }
 
