@@ -28,7 +28,7 @@ namespace BelvoTix
                     Tank tank = this.handle.target.gameObject.GetComponent<Tank>();
                     // Scales by the tank's ExperienceSpeed and truncates toward zero. For example,
                     // 10 at speed 1.5 gives 15, and 10 at speed 0.25 gives 2.
-                    int experience = (int)((float)this.ExperienceValue * tank.ExperienceSpeed);
+                    int experience = (int)(this.ExperienceValue * tank.ExperienceSpeed);
                     // Only a "Tank"-tagged collector gains experience and score. The pickup FX and
                     // removal below run for any collector.
                     if (tank.tag == "Tank")

@@ -75,7 +75,7 @@ namespace BelvoTix
         void Start()
         {
             //加载资源到缓存中
-            flags = Resources.LoadAll<Sprite>("Graphics/Flags") as Sprite[];
+            flags = Resources.LoadAll<Sprite>("Graphics/Flags");
             ruc = GameObject.Find("UI").GetComponent<RoyaleUIController>();
 
             if (RangerNetwork.IsMasterClient)
@@ -345,7 +345,7 @@ namespace BelvoTix
                         {
                             Vector2 v2 = UnityEngine.Random.insideUnitCircle * 135;
                             Vector3 pos = new Vector3(v2.x, 0, v2.y);
-                            var rc = RangerNetwork.InstantiateSceneObject(safePlaceCirclePrefab.name, pos);
+                            RangerNetwork.InstantiateSceneObject(safePlaceCirclePrefab.name, pos);
                         }
 
                         royaleState = RoyaleState.SafeRefresh;
@@ -587,7 +587,7 @@ namespace BelvoTix
                 // VIP adds 20%, truncated: 85 gold becomes 85 + 17 = 102.
                 gold += (int)(gold * 0.2f);
             }
-            gameEndDataPanel.imgGold.sprite = Resources.Load<Sprite>("Graphics/GUI Kit/07_Message/icon_coin") as Sprite;
+            gameEndDataPanel.imgGold.sprite = Resources.Load<Sprite>("Graphics/GUI Kit/07_Message/icon_coin");
             gameEndDataPanel.txtGetGold.text = gold.ToString();
 
             GlobalManager.AddGold(gold);

@@ -96,7 +96,7 @@ namespace BelvoTix
         {
             for (int i = 0; i < resourcePoints.Count; i++)
             {
-                var resourceObj = RangerNetwork.InstantiateSceneObject(this.resourcePointPrefabs[i].name, this.resourcePoints[i].transform.position);
+                RangerNetwork.InstantiateSceneObject(this.resourcePointPrefabs[i].name, this.resourcePoints[i].transform.position);
             }
         }
 

@@ -55,7 +55,7 @@ namespace BelvoTix
 
                         if (tankDis > AttackRange)
                         {
-                            tankDis = (float)AttackRange;
+                            tankDis = AttackRange;
                         }
 
                         if (tankDis < 5)
