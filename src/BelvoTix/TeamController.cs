@@ -350,7 +350,7 @@ namespace BelvoTix
                         {
                             case PlayerGameResult.Vitory:
                                 title = GameData.getText("13");
-                                gold = 100;
+                                gold = GET_GOLD_BASE;
                                 exp = grade;
                                 break;
 
@@ -362,9 +362,7 @@ namespace BelvoTix
 
                             case PlayerGameResult.Fair:
                                 title = GameData.getText("18");
-                                // A draw gives 30 gold, the same value as the experience cap
-                                // constant.
-                                gold = GRADE_EXPERIENCE_ADD_MAX;
+                                gold = 30;
                                 // A draw gives three quarters of the grade: grade 10 gives 7.
                                 exp = grade * 3 / 4;
                                 break;
