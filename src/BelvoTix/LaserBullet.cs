@@ -5,7 +5,7 @@ namespace BelvoTix
     public partial class LaserBullet : MonoBehaviour
     {
         public int abilityCategoryID;
-        private LineRenderer reader;
+        private LineRenderer lineRenderer;
         private RaycastHit hit;
         private Ray ray;
         [System.NonSerialized]
@@ -16,17 +16,17 @@ namespace BelvoTix
         private BoxCollider boxCollider;
         private void Awake()
         {
-            reader = gameObject.GetComponent<LineRenderer>();
+            lineRenderer = gameObject.GetComponent<LineRenderer>();
         }
         private void Start()
         {
-            reader.positionCount = 2;
-            reader.startWidth = 2f;
-            reader.endWidth = 2f;
+            lineRenderer.positionCount = 2;
+            lineRenderer.startWidth = 2f;
+            lineRenderer.endWidth = 2f;
             // The line starts at the spawn point and ends at endPosition. Update then moves the
             // start to follow the shooter.
-            reader.SetPosition(0, transform.position);
-            reader.SetPosition(1, endPosition);
+            lineRenderer.SetPosition(0, transform.position);
+            lineRenderer.SetPosition(1, endPosition);
             // The laser lasts 0.5 s. The sweep below runs only once, at spawn.
             Destroy(gameObject, 0.5f);
 
@@ -64,7 +64,7 @@ namespace BelvoTix
         private void Update()
         {
             if (shooter != null)
-                reader.SetPosition(0, shooter.position);
+                lineRenderer.SetPosition(0, shooter.position);
         }
         /// <summary>
         /// This fires only if a trigger collider is present on this object.
@@ -94,7 +94,7 @@ namespace BelvoTix
             Vector3 location1 = transform.position;
             Vector3 location2 = endPosition;
             BoxCollider col = new GameObject("Collider").AddComponent<BoxCollider>();
-            col.transform.parent = reader.transform;           
+            col.transform.parent = lineRenderer.transform;           
             float lineLength = Vector3.Distance(location1, location2);            
             col.size = new Vector3(lineLength, 0.1f,1);            
             Vector3 midPoint = (location1 + location2) / 2;            
