@@ -77,7 +77,7 @@ namespace BelvoTix
         private bool isTwinkleLine;
         private float twinkleTime;
         public SimpleJoystick sj;//操作摇杆
-        private int i;
+        private int twinkleCount;
 
         // Start is called before the first frame update
         private void Start()
@@ -140,11 +140,11 @@ namespace BelvoTix
                 if (twinkle.gameObject.activeInHierarchy)
                 {
                     twinkle.gameObject.SetActive(false);
-                    i++;
-                    if (i >= 200)
+                    twinkleCount++;
+                    if (twinkleCount >= 200)
                     {
                         isTwinkle = false;
-                        i = 0;
+                        twinkleCount = 0;
                     }
                 }
                 else
