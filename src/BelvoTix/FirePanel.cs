@@ -24,7 +24,7 @@ namespace BelvoTix
         private float k;
         private float b;
         public Tank tankModel;//操作对象
-        private float targetMarkRate;
+        private float targetMarkDistance;
 
         // Use this for initialization
         void Start()
@@ -68,7 +68,7 @@ namespace BelvoTix
                         {
                             GameObject target = GameObject.Instantiate(tankModel.targetPrefabs, tankModel.transform.position, Quaternion.identity);
                             targetMark = target;
-                            targetMarkRate = 0;
+                            targetMarkDistance = 0;
                         }
 
                     }
@@ -96,7 +96,7 @@ namespace BelvoTix
                 }
                 if (tankModel != null)
                 {
-                    float fireRate = GetFireRate(beginPoint, endPoint, tankModel);
+                    float fireDistance = GetFireDistance(beginPoint, endPoint, tankModel);
                     // Charge time is held time in seconds, capped at 1.
                     float chargeTime = endTime - beginTime;
                     if (chargeTime > 1)
@@ -107,7 +107,7 @@ namespace BelvoTix
                     // button is held.
                     if (tankModel.CanFire())
                     {
-                        tankModel.Fire(fireRate, chargeTime);
+                        tankModel.Fire(fireDistance, chargeTime);
 
                         if (GlobalManager.modeCategory == ModeCategory.Royale)
                         {
@@ -137,19 +137,19 @@ namespace BelvoTix
         /// <param name="start"></param>
         /// <param name="end"></param>
         /// <returns></returns>
-        private float GetFireRate(Vector3 start, Vector3 end, Tank model)
+        private float GetFireDistance(Vector3 start, Vector3 end, Tank model)
         {
             // Maps drag length in screen pixels to a distance from 5 up to AttackRange;
             // SLIDE_DISTANCE pixels covers the whole span. Example: AttackRange 42, drag 185 px
             // gives 5 + 185 / (370 / 37) = 23.5. AttackRange of exactly 5 divides by zero.
-            float rate = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
+            float distance = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
             // Drags longer than SLIDE_DISTANCE would overshoot, so the distance is capped at
             // AttackRange.
-            if (rate > model.AttackRange)
+            if (distance > model.AttackRange)
             {
-                rate = model.AttackRange;
+                distance = model.AttackRange;
             }
-            return rate;
+            return distance;
         }
         /// <summary>
         /// 发炮滑动
@@ -174,19 +174,19 @@ namespace BelvoTix
                         //斜体赋初值
                         k = 35 / (tankModel.AttackRange - 5f);
                         b = SLIDE_MAX - k * tankModel.AttackRange;
-                        float fireRate = GetFireRate(beginPoint, eventData.position, tankModel);
+                        float fireDistance = GetFireDistance(beginPoint, eventData.position, tankModel);
                         //计算旋转的角度
                         float x = Mathf.Atan2(p.x, p.y) * 180 / Mathf.PI + 60f;
                         tankModel.turrent.transform.rotation = Quaternion.AngleAxis(x, new Vector3(0, 1, 0));
                         // Distance 5 sets the slider to 10 and AttackRange sets it to 45, so the
                         // slider stays inside SLIDE_MIN..SLIDE_MAX.
-                        tankModel.slider.value = k * fireRate + b;
+                        tankModel.slider.value = k * fireDistance + b;
                         // Update reads this value to place the mark every frame, including frames
                         // with no drag event.
-                        targetMarkRate = fireRate;
+                        targetMarkDistance = fireDistance;
                         if (targetMark != null)
                         {
-                            Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, fireRate);
+                            Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, fireDistance);
                             // The mark stays at a fixed height of 0.1 so it sits just above the
                             // ground whatever the turret height.
                             targetMark.transform.position = new Vector3(targetPos.x,0.1f,targetPos.z);
@@ -212,7 +212,7 @@ namespace BelvoTix
                         // Distance is at least 5 once a drag runs, so a value below 5 means the
                         // mark was just created and has not been aimed. It stays hidden until
                         // then.
-                        if (targetMarkRate < 5f)
+                        if (targetMarkDistance < 5f)
                         {
                             targetMark.gameObject.SetActive(false);
                         }
@@ -220,7 +220,7 @@ namespace BelvoTix
                         {
                             targetMark.gameObject.SetActive(true);
                         }
-                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkRate);
+                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkDistance);
                         targetMark.transform.position = new Vector3(targetPos.x, 0.1f, targetPos.z);
                     }
                 }

@@ -27,7 +27,7 @@ namespace BelvoTix
         //私有变量
         private float k;
         private float b;
-        private float targetMarkRate;
+        private float targetMarkDistance;
 
         // Use this for initialization
         void Start()
@@ -79,7 +79,7 @@ namespace BelvoTix
                 }
                 if (tankModel != null)
                 {
-                    float fireRate = GetFireRate(beginPoint, endPoint, tankModel);
+                    float fireDistance = GetFireDistance(beginPoint, endPoint, tankModel);
                     float chargeTime = endTime - beginTime;
                     // The charge time is capped at 1 second.
                     if (chargeTime > 1)
@@ -89,7 +89,7 @@ namespace BelvoTix
                     if (tankModel.CanFire())
                     {
                         //发射电磁干扰
-                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, fireRate);
+                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, fireDistance);
                         tankModel.FireElectromagneticAttack(targetPos, hurt);
                         if (ability != null)
                         {
@@ -118,16 +118,16 @@ namespace BelvoTix
         /// <param name="start"></param>
         /// <param name="end"></param>
         /// <returns></returns>
-        private float GetFireRate(Vector3 start, Vector3 end, Tank model)
+        private float GetFireDistance(Vector3 start, Vector3 end, Tank model)
         {
             // Turns the drag length into a distance from 5 to AttackRange; 370 px covers the full
             // span. AttackRange of 5 divides by zero.
-            float rate = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
-            if (rate > model.AttackRange)
+            float distance = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
+            if (distance > model.AttackRange)
             {
-                rate = model.AttackRange;
+                distance = model.AttackRange;
             }
-            return rate;
+            return distance;
         }
         /// <summary>
         /// 发炮滑动
@@ -152,11 +152,11 @@ namespace BelvoTix
                         //斜体赋初值
                         k = 35 / (tankModel.AttackRange - 5f);
                         b = SLIDE_MAX - k * tankModel.AttackRange;
-                        float fireRate = GetFireRate(beginPoint, eventData.position, tankModel);
+                        float fireDistance = GetFireDistance(beginPoint, eventData.position, tankModel);
                         //计算旋转的角度
                         float x = Mathf.Atan2(p.x, p.y) * 180 / Mathf.PI + 60f;
                         tankModel.turrent.transform.rotation = Quaternion.AngleAxis(x, new Vector3(0, 1, 0));
-                        tankModel.slider.value = k * fireRate + b;
+                        tankModel.slider.value = k * fireDistance + b;
                     }
                 }
             }
@@ -176,7 +176,7 @@ namespace BelvoTix
                     if (tankModel != null)
                     {
                         // A distance below the minimum of 5 hides the mark.
-                        if (targetMarkRate < 5f)
+                        if (targetMarkDistance < 5f)
                         {
                             targetMark.gameObject.SetActive(false);
                         }
@@ -184,7 +184,7 @@ namespace BelvoTix
                         {
                             targetMark.gameObject.SetActive(true);
                         }
-                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkRate);
+                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkDistance);
                         targetMark.transform.position = new Vector3(targetPos.x, 0.1f, targetPos.z);
                     }
                 }

@@ -27,7 +27,7 @@ namespace BelvoTix
         //私有变量
         private float k;
         private float b;
-        private float targetMarkRate;
+        private float targetMarkDistance;
 
         // Use this for initialization
         void Start()
@@ -77,16 +77,16 @@ namespace BelvoTix
         /// <param name="start"></param>
         /// <param name="end"></param>
         /// <returns></returns>
-        private float GetFireRate(Vector3 start, Vector3 end, Tank model)
+        private float GetFireDistance(Vector3 start, Vector3 end, Tank model)
         {
             // Drag length becomes a distance from 5 to AttackRange; AttackRange of exactly 5
             // divides by zero.
-            float rate = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
-            if (rate > model.AttackRange)
+            float distance = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
+            if (distance > model.AttackRange)
             {
-                rate = model.AttackRange;
+                distance = model.AttackRange;
             }
-            return rate;
+            return distance;
         }
         /// <summary>
         /// 发炮滑动
@@ -128,9 +128,9 @@ namespace BelvoTix
                     }
                     if (tankModel != null)
                     {
-                        // The mark stays hidden while its distance is under 5, and targetMarkRate
+                        // The mark stays hidden while its distance is under 5, and targetMarkDistance
                         // is never changed in this class.
-                        if (targetMarkRate < 5f)
+                        if (targetMarkDistance < 5f)
                         {
                             targetMark.gameObject.SetActive(false);
                         }
@@ -138,7 +138,7 @@ namespace BelvoTix
                         {
                             targetMark.gameObject.SetActive(true);
                         }
-                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkRate);
+                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkDistance);
                         targetMark.transform.position = new Vector3(targetPos.x, 0.1f, targetPos.z);
                     }
                 }

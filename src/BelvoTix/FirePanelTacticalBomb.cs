@@ -29,7 +29,7 @@ namespace BelvoTix
         //私有变量
         private float k;
         private float b;
-        private float targetMarkRate;
+        private float targetMarkDistance;
 
         // Use this for initialization
         void Start()
@@ -81,7 +81,7 @@ namespace BelvoTix
                 }
                 if (tankModel != null)
                 {
-                    float fireRate = GetFireRate(beginPoint, endPoint, tankModel);
+                    float fireDistance = GetFireDistance(beginPoint, endPoint, tankModel);
                     float chargeTime = endTime - beginTime;
                     if (chargeTime > 1)
                     {
@@ -119,16 +119,16 @@ namespace BelvoTix
         /// <param name="start"></param>
         /// <param name="end"></param>
         /// <returns></returns>
-        private float GetFireRate(Vector3 start, Vector3 end, Tank model)
+        private float GetFireDistance(Vector3 start, Vector3 end, Tank model)
         {
             // Drag pixels become a distance from 5 to AttackRange, so 370 px covers the full span.
             // Example: AttackRange 30 with a 74 px drag gives 10.
-            float rate = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
-            if (rate > model.AttackRange)
+            float distance = 5f + Vector2.Distance(start, end) / (SLIDE_DISTANCE / (model.AttackRange - 5f));
+            if (distance > model.AttackRange)
             {
-                rate = model.AttackRange;
+                distance = model.AttackRange;
             }
-            return rate;
+            return distance;
         }
         /// <summary>
         /// 发炮滑动
@@ -153,11 +153,11 @@ namespace BelvoTix
                         //斜体赋初值
                         k = 35 / (tankModel.AttackRange - 5f);
                         b = SLIDE_MAX - k * tankModel.AttackRange;
-                        float fireRate = GetFireRate(beginPoint, eventData.position, tankModel);
+                        float fireDistance = GetFireDistance(beginPoint, eventData.position, tankModel);
                         //计算旋转的角度
                         float x = Mathf.Atan2(p.x, p.y) * 180 / Mathf.PI + 60f;
                         tankModel.turrent.transform.rotation = Quaternion.AngleAxis(x, new Vector3(0, 1, 0));
-                        tankModel.slider.value = k * fireRate + b;
+                        tankModel.slider.value = k * fireDistance + b;
                     }
                 }
             }
@@ -177,7 +177,7 @@ namespace BelvoTix
                     if (tankModel != null)
                     {
                         // Under the minimum distance of 5 the mark is hidden.
-                        if (targetMarkRate < 5f)
+                        if (targetMarkDistance < 5f)
                         {
                             targetMark.gameObject.SetActive(false);
                         }
@@ -185,7 +185,7 @@ namespace BelvoTix
                         {
                             targetMark.gameObject.SetActive(true);
                         }
-                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkRate);
+                        Vector3 targetPos = tankModel.turrent.transform.TransformPoint(0, 0, targetMarkDistance);
                         targetMark.transform.position = new Vector3(targetPos.x, 0.1f, targetPos.z);
                     }
                 }
