@@ -2,17 +2,14 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-    // Token: 0x02000210 RID: 528
     public class AttackProp : Prop
     {
-        // Token: 0x0600109A RID: 4250 RVA: 0x00070E20 File Offset: 0x0006F020
         private void Start()
         {
             // Start fails if no GameObject named "Controller" exists.
             this.cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
         }
 
-        // Token: 0x0600109B RID: 4251 RVA: 0x000506F4 File Offset: 0x0004E8F4
         private void Update()
         {
             // Homes in at 20 units per second and is collected within 1 unit of the target.
@@ -54,16 +51,12 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x04000E0A RID: 3594
         public float keepTime = 10f;
 
-        // Token: 0x04000E0B RID: 3595
         public float value = 0.5f; // 伤害加深
 
-        // Token: 0x04000E0C RID: 3596
         private ControllerBase cb;
 
-        // Token: 0x04000E0D RID: 3597
         public PropMoveHandle handle;
     }
 }

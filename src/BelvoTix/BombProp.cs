@@ -4,14 +4,10 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-    // Token: 0x02000210 RID: 528
     public class BombProp : Prop
     {
-        // Token: 0x17000039 RID: 57
-        // (get) Token: 0x06000C52 RID: 3154 RVA: 0x00070E20 File Offset: 0x0006F020
         public bool isAlive { get; protected set; } = true;
 
-        // Token: 0x06000C54 RID: 3156 RVA: 0x0006189C File Offset: 0x0005FA9C
         private void Start()
         {
             // Only colliders on these layers are reached by the explosion overlap.
@@ -55,7 +51,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x06000C55 RID: 3157 RVA: 0x0000A8AE File Offset: 0x00008AAE
         [RunRPC]
         public void TriggerPRC()
         {
@@ -65,7 +60,6 @@ namespace BelvoTix
             RpcSetTriggeredEffects();
         }
 
-        // Token: 0x06000C57 RID: 3159 RVA: 0x000619DC File Offset: 0x0005FBDC
         private void RpcSetTriggeredEffects()
         {
             this.m_MineLight.material = this.m_TriggeredLightMaterial;
@@ -77,7 +71,6 @@ namespace BelvoTix
         }
 
 
-        // Token: 0x06000C58 RID: 3160 RVA: 0x0000A8EF File Offset: 0x00008AEF
         private void Update()
         {
             // A trigger time of 0 means not armed. ExplodeMine resets it to 0, so the bomb
@@ -88,7 +81,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x06000C59 RID: 3161 RVA: 0x00061A3C File Offset: 0x0005FC3C
         private void ExplodeMine()
         {
             // Cleared first so Update cannot call ExplodeMine again.
@@ -105,7 +97,6 @@ namespace BelvoTix
             RpcExplodeMine();
         }
 
-        // Token: 0x06000C5B RID: 3163 RVA: 0x00061AC0 File Offset: 0x0005FCC0
         private void DoLogicalExplosion(Vector3 explosionPosition, GameObject ignoreObject)
         {
             foreach (Collider hitCollider in Physics.OverlapSphere(explosionPosition, this.explosionRange, this.m_PhysicsMask))
@@ -141,7 +132,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x06000C5C RID: 3164 RVA: 0x00061BC8 File Offset: 0x0005FDC8
         private void RpcExplodeMine()
         {
             // Unity defers Destroy to the end of the frame, so the AudioSource below can still be
@@ -151,40 +141,28 @@ namespace BelvoTix
             GetComponent<AudioSource>().Stop();
         }
 
-        // Token: 0x04000E0E RID: 3598
         public GameObject explosionPrefabs;
 
-        // Token: 0x04000E0F RID: 3599
         public int damage;
 
-        // Token: 0x04000E10 RID: 3600
         [NonSerialized] public GameObject parentObj;
 
-        // Token: 0x04000E11 RID: 3601
         [NonSerialized] public float explosionRange = 10f;
 
-        // Token: 0x04000E12 RID: 3602
         [NonSerialized] public float physicsForce = 650f;
 
-        // Token: 0x04000E13 RID: 3603
         private float m_TriggerTime;
 
-        // Token: 0x04000E14 RID: 3604
         private bool m_Triggered;
 
-        // Token: 0x04000E15 RID: 3605
         [SerializeField] protected Renderer m_MineLight;
 
-        // Token: 0x04000E16 RID: 3606
         [SerializeField] protected Material m_TriggeredLightMaterial;
 
-        // Token: 0x04000E17 RID: 3607
         [SerializeField] protected Collider m_TriggerCollider;
 
-        // Token: 0x04000E18 RID: 3608
         private int m_PhysicsMask;
 
-        // Token: 0x04000E19 RID: 3609
         [NonSerialized] public bool isAutoTrigger = true;
 
         /// <summary>

@@ -2,16 +2,13 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-    // Token: 0x0200022E RID: 558
     public class ExperienceCube : MonoBehaviour
     {
-        // Token: 0x06001121 RID: 4385 RVA: 0x00070E20 File Offset: 0x0006F020
         private void Start()
         {
             this.cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
         }
 
-        // Token: 0x06001122 RID: 4386 RVA: 0x00004B94 File Offset: 0x00002D94
         private void Update()
         {
             // Spins 130 degrees per second about its own up axis, both while waiting and while

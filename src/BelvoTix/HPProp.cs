@@ -2,19 +2,16 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-	// Token: 0x02000210 RID: 528
 	public class HPProp : Prop
 	{
         public int value = 200; // 默认加200HP
 
-		// Token: 0x0600109E RID: 4254 RVA: 0x00070E20 File Offset: 0x0006F020
 		private void Start()
 		{
 			// Start fails if no GameObject named "Controller" exists.
 			this.cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
 		}
 
-        // Token: 0x0600109F RID: 4255 RVA: 0x00050824 File Offset: 0x0004EA24
         private void Update()
         {
             // Spins 130 degrees per second about its own up axis.
@@ -41,10 +38,8 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x04000E11 RID: 3601
         private ControllerBase cb;
 
-        // Token: 0x04000E12 RID: 3602
         public PropMoveHandle handle;
     }
 }

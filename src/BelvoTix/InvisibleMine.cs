@@ -4,14 +4,10 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-    // Token: 0x02000094 RID: 148
     public class InvisibleMine : RangerMonoBehaviour
     {
-        // Token: 0x17000039 RID: 57
-        // (get) Token: 0x060002BA RID: 698 RVA: 0x000307E0 File Offset: 0x0002E9E0
         public bool isAlive { get; protected set; } = true;
 
-        // Token: 0x060002BC RID: 700 RVA: 0x0000DE8A File Offset: 0x0000C08A
         private void Start()
         {
             // Only colliders on these layers are returned by the explosion overlap. Objects on
@@ -29,7 +25,6 @@ namespace BelvoTix
             this.SwitchRenderStatus(false);
         }
 
-        // Token: 0x060002BD RID: 701 RVA: 0x00030818 File Offset: 0x0002EA18
         private void SwitchRenderStatus(bool status)
         {
             // Without includeInactive, inactive children are not returned and keep their current
@@ -41,7 +36,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x060002BE RID: 702 RVA: 0x0001D397 File Offset: 0x0001B597
         private void DestoryMine()
         {
             if (this.m_Triggered)
@@ -51,7 +45,6 @@ namespace BelvoTix
             RangerNetwork.Destory(gameObject);
         }
 
-        // Token: 0x060002BF RID: 703 RVA: 0x0000DECC File Offset: 0x0000C0CC
         private void OnTriggerEnter(Collider other)
         {
             // A mine arms only once. Later contacts must not push the explosion time back.
@@ -74,7 +67,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x060002C1 RID: 705 RVA: 0x0000DF9E File Offset: 0x0000C19E
         [RunRPC]
         public void TriggerPRC()
         {
@@ -86,7 +78,6 @@ namespace BelvoTix
             this.SwitchRenderStatus(true);
         }
 
-        // Token: 0x060002C3 RID: 707 RVA: 0x000308C4 File Offset: 0x0002EAC4
         private void RpcSetTriggeredEffects()
         {
             // The light always switches. The warning sound plays only when the local tank is
@@ -99,7 +90,6 @@ namespace BelvoTix
         }
 
 
-        // Token: 0x060002C4 RID: 708 RVA: 0x0000DFDE File Offset: 0x0000C1DE
         private void Update()
         {
             // A trigger time of 0 means not armed. ExplodeMine resets it to 0, so the mine
@@ -110,7 +100,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x060002C5 RID: 709 RVA: 0x00030928 File Offset: 0x0002EB28
         private void ExplodeMine()
         {
             // Cleared first so Update cannot call ExplodeMine again.
@@ -134,7 +123,6 @@ namespace BelvoTix
             RpcExplodeMine();
         }
 
-        // Token: 0x060002C7 RID: 711 RVA: 0x000309BC File Offset: 0x0002EBBC
         private void DoLogicalExplosion(Vector3 explosionPosition, GameObject ignoreObject)
         {
             // Falloff is linear to the collider's transform position. With range 10 and damage
@@ -173,14 +161,12 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x060002C8 RID: 712 RVA: 0x0000E013 File Offset: 0x0000C213
         private void RpcExplodeMine()
         {
             RangerNetwork.DestoryLocal(gameObject);
             GetComponent<AudioSource>().Stop();
         }
 
-        // Token: 0x0400033F RID: 831
         public GameObject explosionPrefabs;
 
         /// <summary>
@@ -189,34 +175,24 @@ namespace BelvoTix
         /// </summary>
         [NonSerialized] public GameObject parentObj;
 
-        // Token: 0x04000340 RID: 832
         [NonSerialized] public float explosionRange = 10f;
 
-        // Token: 0x04000341 RID: 833
         [NonSerialized] public float physicsForce = 650f;
 
-        // Token: 0x04000342 RID: 834
         [NonSerialized] public int damage = 100;
 
-        // Token: 0x04000343 RID: 835
         private float m_TriggerTime;
 
-        // Token: 0x04000344 RID: 836
         private bool m_Triggered;
 
-        // Token: 0x04000345 RID: 837
         [SerializeField] protected Renderer m_MineLight;
 
-        // Token: 0x04000346 RID: 838
         [SerializeField] protected Material m_TriggeredLightMaterial;
 
-        // Token: 0x04000347 RID: 839
         [SerializeField] protected Collider m_TriggerCollider;
 
-        // Token: 0x04000348 RID: 840
         private int m_PhysicsMask;
 
-        // Token: 0x04000349 RID: 841
         [NonSerialized] public bool isAutoTrigger = false;
 
         /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-	// Token: 0x02000210 RID: 528
 	public class MaintenanceBoxProp : RoyaleProp
 	{
         /// <summary>
@@ -10,14 +9,12 @@ namespace BelvoTix
         /// </summary>
         private const int ONE_ADD = 1;
 
-        // Token: 0x0600109E RID: 4254 RVA: 0x00070E20 File Offset: 0x0006F020
         private void Start()
         {
             // Start fails if no GameObject named "Controller" exists.
             this.cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
         }
 
-        // Token: 0x0600109F RID: 4255 RVA: 0x00050824 File Offset: 0x0004EA24
         private void Update()
         {
             // Homes in at 20 units per second and is collected within 1 unit of the target.
@@ -45,10 +42,8 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x04000E11 RID: 3601
         private ControllerBase cb;
 
-        // Token: 0x04000E12 RID: 3602
         public PropMoveHandle handle;
     }
 }

@@ -4,14 +4,10 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-    // Token: 0x02000094 RID: 148
     public class Mine : RangerMonoBehaviour
     {
-        // Token: 0x17000039 RID: 57
-        // (get) Token: 0x060002BA RID: 698 RVA: 0x000307E0 File Offset: 0x0002E9E0
         public bool isAlive { get; protected set; } = true;
 
-        // Token: 0x060002BC RID: 700 RVA: 0x00030808 File Offset: 0x0002EA08
         private void Start()
         {
             // Only colliders on these layers are reached by the explosion overlap.
@@ -51,7 +47,6 @@ namespace BelvoTix
             RangerNetwork.Destory(gameObject);
         }
 
-        // Token: 0x060002BF RID: 703 RVA: 0x0000DE54 File Offset: 0x0000C054
         private void OnTriggerEnter(Collider other)
         {
             // A mine arms only once. Later contacts must not push the explosion time back.
@@ -71,7 +66,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x060002C1 RID: 705 RVA: 0x0000DF9E File Offset: 0x0000C19E
         [RunRPC]
         public void TriggerPRC()
         {
@@ -82,7 +76,6 @@ namespace BelvoTix
             RpcSetTriggeredEffects();
         }
 
-        // Token: 0x060002C3 RID: 707 RVA: 0x000308C4 File Offset: 0x0002EAC4
         private void RpcSetTriggeredEffects()
         {
             // The warning sound plays only when the local tank is within 30 units.
@@ -94,7 +87,6 @@ namespace BelvoTix
         }
 
 
-        // Token: 0x060002C4 RID: 708 RVA: 0x0000DFDE File Offset: 0x0000C1DE
         private void Update()
         {
             // A trigger time of 0 means not armed. ExplodeMine resets it to 0, so the mine
@@ -105,7 +97,6 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x060002C5 RID: 709 RVA: 0x00030928 File Offset: 0x0002EB28
         private void ExplodeMine()
         {
             // Cleared first so Update cannot call ExplodeMine again.
@@ -126,7 +117,6 @@ namespace BelvoTix
             RpcExplodeMine();
         }
 
-        // Token: 0x060002C7 RID: 711 RVA: 0x000309BC File Offset: 0x0002EBBC
         private void DoLogicalExplosion(Vector3 explosionPosition, GameObject ignoreObject)
         {
             // Falloff is linear. With range 10 and damage 200, a collider 5 units away gets 0.5,
@@ -160,17 +150,14 @@ namespace BelvoTix
             }
         }
 
-        // Token: 0x060002C8 RID: 712 RVA: 0x0000E013 File Offset: 0x0000C213
         private void RpcExplodeMine()
         {
             RangerNetwork.DestoryLocal(gameObject);
             GetComponent<AudioSource>().Stop();
         }
 
-        // Token: 0x0400033F RID: 831
         public GameObject explosionPrefabs;
 
-        // Token: 0x04000342 RID: 834
         [NonSerialized] public GameObject parentObj;
         /// <summary>
         /// Has no initializer, so it is 0 unless the spawner assigns it. MineGenerator sets it
@@ -179,34 +166,24 @@ namespace BelvoTix
         [NonSerialized]
         public int damage;
 
-        // Token: 0x04000340 RID: 832
         [NonSerialized] public float explosionRange = 10f;
 
-        // Token: 0x04000341 RID: 833
         [NonSerialized] public float physicsForce = 650f;
 
-        // Token: 0x04000343 RID: 834
         protected float destoryMineTime = 10f;
 
-        // Token: 0x04000344 RID: 835
         private float m_TriggerTime;
 
-        // Token: 0x04000345 RID: 836
         private bool m_Triggered;
 
-        // Token: 0x04000346 RID: 837
         [SerializeField] protected Renderer m_MineLight;
 
-        // Token: 0x04000347 RID: 838
         [SerializeField] protected Material m_TriggeredLightMaterial;
 
-        // Token: 0x04000348 RID: 839
         [SerializeField] protected Collider m_TriggerCollider;
 
-        // Token: 0x04000349 RID: 840
         private int m_PhysicsMask;
 
-        // Token: 0x0400034A RID: 841
         [NonSerialized]
         public bool isAutoTrigger;
 

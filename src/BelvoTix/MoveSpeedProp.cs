@@ -2,29 +2,22 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-	// Token: 0x02000210 RID: 528
 	public class MoveSpeedProp : Prop
 	{
-		// Token: 0x04000E15 RID: 3605
 		public float keepTime = 10f;
 
-		// Token: 0x04000E16 RID: 3606
 		public float value = 0.5f;
 
-		// Token: 0x04000E17 RID: 3607
 		private ControllerBase cb;
 
-		// Token: 0x04000E18 RID: 3608
 		public PropMoveHandle handle;
 
-		// Token: 0x0600109E RID: 4254 RVA: 0x00070E20 File Offset: 0x0006F020
 		private void Start()
 		{
 			// Start fails if no GameObject named "Controller" exists.
 			this.cb = GameObject.Find("Controller").GetComponent<ControllerBase>();
 		}
 
-		// Token: 0x0600109F RID: 4255 RVA: 0x00050824 File Offset: 0x0004EA24
 		private void Update()
 		{
 			// Homes in at 20 units per second and is collected within 1 unit of the target.

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace BelvoTix
 {
-    // Token: 0x0200022E RID: 558
     public class RoyaleProp : MonoBehaviour
     {
         /// <summary>
