@@ -58,7 +58,7 @@ public class FriendAddPanel : MonoBehaviour {
     {
         foreach (var item in infos)
         {
-            var itemObj = (GameObject)GameObject.Instantiate(friendAddPanelItemPerfab, Vector3.zero, Quaternion.identity);
+            var itemObj = GameObject.Instantiate(friendAddPanelItemPerfab, Vector3.zero, Quaternion.identity);
             itemObj.transform.SetParent(contentPanel.transform, false);
 
             var comp = itemObj.GetComponent<FriendAddPanelItem>();

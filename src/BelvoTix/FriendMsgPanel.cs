@@ -42,7 +42,7 @@ public class FriendMsgPanel : MonoBehaviour
         {
             if (item.Type == 1)
             {
-                var itemObj = (GameObject)GameObject.Instantiate(friendMsgPanelItemPerfab, Vector3.zero, Quaternion.identity);
+                var itemObj = GameObject.Instantiate(friendMsgPanelItemPerfab, Vector3.zero, Quaternion.identity);
                 itemObj.transform.SetParent(contentPanel.transform, false);
 
                 var comp = itemObj.GetComponent<FriendMsgPanelItem>();
@@ -60,7 +60,7 @@ public class FriendMsgPanel : MonoBehaviour
 
 						if(item.Type==2)
 						{
-								var itemObj = (GameObject)GameObject.Instantiate(friendMsgGoldPerfab, Vector3.zero, Quaternion.identity);
+								var itemObj = GameObject.Instantiate(friendMsgGoldPerfab, Vector3.zero, Quaternion.identity);
 								itemObj.transform.SetParent(contentPanel.transform, false);
 
 								var comp = itemObj.GetComponent<FriendsMsgGoldItem>();

@@ -156,7 +156,7 @@ public class FriendPanel : MonoBehaviourBase
 
         foreach (var item in RangerNetwork.FriendList)
         {
-            var itemObj = (GameObject)GameObject.Instantiate(friendPanelItemPerfab, Vector3.zero, Quaternion.identity);
+            var itemObj = GameObject.Instantiate(friendPanelItemPerfab, Vector3.zero, Quaternion.identity);
             itemObj.transform.SetParent(contentPanel.transform, false);
 
             var comp = itemObj.GetComponent<FriendPanelItem>();
