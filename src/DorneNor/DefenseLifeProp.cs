@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace DorneNor
 {
-    // Token: 0x0200022E RID: 558
     public class DefenseLifeProp : MonoBehaviour
     {
     }
