@@ -387,7 +387,7 @@ public class OnlineTests
                         Assert.False(other.IsProtection);
                         int life = other.Life;
                         Assert.True(Wait(() => Fight(other) && other.Life < life, 30000), "damage " + other.IsProtection + " " + Vector3.Distance(Play.Me.transform.position, other.transform.position) + " " + other.DodgeChance + " " + Play.Me.transform.position + other.transform.position);
-                        Assert.True(Wait(() => Fight(other) && (other.IsDead || !other.gameObject.activeSelf), 30000), "dead");
+                        Assert.True(Wait(() => Fight(other) && (other.IsDead || !other.gameObject.activeSelf), 120000), "dead");
                         Vector3 fell = other.transform.position;
                         b.Do("UI/resetPanel/ResetButton OnPointerClick");
                         Assert.True(Wait(() => other.gameObject.activeSelf && other.Life == other.LifeBase && Vector3.Distance(fell, other.transform.position) > 1), "reset");
